@@ -1,0 +1,12 @@
+namespace Moments
+{
+	/// <summary>
+	/// States a recorder can be in.
+	/// </summary>
+	public enum RecorderState
+	{
+		Recording,
+		Paused,
+		PreProcessing
+	}
+}
