@@ -136,7 +136,7 @@ public class GameMenu : MonoBehaviour {
             return;
         }
 
-        showHide.hide(instant: true);
+        showHide.hide(animated: false);
     }
 
     public void setTime(float limit, float elapsed) {

@@ -5,8 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.SceneManagement;
 
-using Monument;
-using Monument.UI;
 
 public class LevelSelectUI : MonoBehaviour
 {

@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using System.Collections;
 using System;
 
-using Monument;
 
 public class LevelSelectWorld : MonoBehaviour, Interactable
 {

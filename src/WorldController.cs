@@ -22,6 +22,27 @@ public class Level {
 }
 
 public class WorldController : MonoBehaviour {
+    /// <summary>
+    /// Fills levels from the level table, Resources/levels.txt: a header line, then one
+    /// tab-separated row per level in the order of Level's fields.
+    /// </summary>
+    void Awake() {
+        levels = new List<Level>();
+        foreach (var line in Resources.Load<TextAsset>("levels").text.Split('\n').Skip(1)) {
+            var fields = line.TrimEnd('\r').Split('\t');
+            if (fields.Length < 7) continue;
+            levels.Add(new Level {
+                levelId = fields[0],
+                levelName = fields[1],
+                timeLimit = int.Parse(fields[2]),
+                passengerTarget = int.Parse(fields[3]),
+                dependencyString = fields[4],
+                nextLevel = fields[5],
+                worldId = int.Parse(fields[6])
+            });
+        }
+    }
+
     public Level levelForId(string name) {
         var levels = this.levels;
         foreach (var level in levels) {

@@ -1,7 +1,14 @@
 using UnityEngine;
 
-public class Progress : MonoBehaviour {
+public class ProgressIndicator : MonoBehaviour {
 	public float filled;
+
+	/// <summary>
+	/// Takes a percentage, 0 to 100, and fills the bar to that fraction.
+	/// </summary>
+	public void setFilled(int percent) {
+		filled = percent / 100f;
+	}
 
 	float fillSpeed = 0.02f;
 

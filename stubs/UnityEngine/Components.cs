@@ -1,0 +1,219 @@
+// Stands in for the Unity engine: renderers, meshes, materials, textures, the camera, audio,
+// particles and animation. Nothing is drawn or heard; each holds its state.
+using System;
+using System.Linq;
+
+namespace UnityEngine {
+    public class Material : Object {
+        public Material() { name = "Material"; }
+        public Material(string name) { this.name = name; }
+        public Material(Material source) { name = source.name; color = source.color; }
+        public Color color { get; set; } = Color.white;
+        public int renderQueue { get; set; } = 2000;
+        public Texture mainTexture { get; set; }
+        readonly System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
+        public void SetFloat(string property, float value) => floats[property] = value;
+        public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0;
+    }
+
+    public class Shader : Object { }
+
+    public class Mesh : Object {
+        public Vector3[] vertices { get; set; } = new Vector3[0];
+        public Vector3[] normals { get; set; } = new Vector3[0];
+        public int[] triangles { get; set; } = new int[0];
+        public Color[] colors { get; set; } = new Color[0];
+        public void Clear() { vertices = new Vector3[0]; normals = new Vector3[0]; triangles = new int[0]; colors = new Color[0]; }
+        public void CombineMeshes(CombineInstance[] combine) { }
+    }
+
+    public struct CombineInstance {
+        public Mesh mesh;
+        public Matrix4x4 transform;
+        public int subMeshIndex;
+    }
+
+    public class Renderer : Component {
+        public bool enabled { get; set; } = true;
+        Material[] shared = new Material[0];
+        Material[] instances;
+        public Material[] sharedMaterials { get => (Material[])shared.Clone(); set { shared = (Material[])value.Clone(); instances = null; } }
+        public Material sharedMaterial {
+            get => shared.FirstOrDefault();
+            set { if (shared.Length == 0) shared = new Material[1]; shared[0] = value; instances = null; }
+        }
+        /// <summary>Copies of the shared materials, named with " (Instance)", made on first use.</summary>
+        public Material[] materials {
+            get {
+                if (instances == null) instances = shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
+                return (Material[])instances.Clone();
+            }
+            set { instances = (Material[])value.Clone(); shared = (Material[])value.Clone(); }
+        }
+        public Material material { get => materials.FirstOrDefault(); set => materials = new[] { value }; }
+        public bool isVisible => enabled && gameObject.activeInHierarchy;
+    }
+
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+    public class MeshFilter : Component {
+        public Mesh sharedMesh { get; set; }
+        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
+    }
+
+    public class Texture : Object {
+        public int width { get; protected set; }
+        public int height { get; protected set; }
+        public FilterMode filterMode { get; set; }
+        public TextureWrapMode wrapMode { get; set; }
+    }
+    public enum FilterMode { Point, Bilinear, Trilinear }
+    public enum TextureWrapMode { Repeat, Clamp }
+    public enum TextureFormat { RGB24, ARGB32, RGBA32 }
+    public enum RenderTextureFormat { ARGB32, Default }
+
+    public class Texture2D : Texture {
+        internal Color32[] pixels;
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
+            this.width = width; this.height = height; pixels = new Color32[width * height];
+        }
+        public Color32[] GetPixels32() => (Color32[])pixels.Clone();
+        public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
+        public void ReadPixels(Rect source, int destX, int destY) {
+            var rt = RenderTexture.active;
+            for (int y = 0; y < (int)source.height && y + destY < height; y++)
+                for (int x = 0; x < (int)source.width && x + destX < width; x++)
+                    pixels[(y + destY) * width + x + destX] = rt == null ? new Color32(0, 0, 0, 255) : rt.pixel((int)source.x + x, (int)source.y + y);
+        }
+        public void Apply() { }
+        public void Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; }
+    }
+
+    public class RenderTexture : Texture {
+        internal Color32[] pixels;
+        public static RenderTexture active { get; set; }
+        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.ARGB32) { }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) {
+            this.width = width; this.height = height; pixels = Enumerable.Repeat(new Color32(0, 0, 0, 255), width * height).ToArray();
+        }
+        internal Color32 pixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : new Color32(0, 0, 0, 255);
+        public void Release() { }
+        public bool Create() => true;
+        public void DiscardContents() { }
+    }
+
+    public static class Graphics {
+        /// <summary>Copies the source's pixels into the destination, scaled to its size.</summary>
+        public static void Blit(Texture source, RenderTexture dest) {
+            if (dest == null) return;
+            for (int y = 0; y < dest.height; y++)
+                for (int x = 0; x < dest.width; x++) {
+                    int sx = source.width == 0 ? 0 : x * source.width / dest.width, sy = source.height == 0 ? 0 : y * source.height / dest.height;
+                    dest.pixels[y * dest.width + x] = source is RenderTexture r ? r.pixel(sx, sy)
+                        : source is Texture2D t && t.pixels.Length > 0 ? t.pixels[sy * t.width + sx] : new Color32(0, 0, 0, 255);
+                }
+        }
+    }
+
+    public class Sprite : Object { }
+
+    public class Camera : Behaviour {
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled);
+        public bool orthographic { get; set; } = true;
+        public float orthographicSize { get; set; } = 5f;
+        public float aspect => (float)pixelWidth / pixelHeight;
+        public int pixelWidth => Screen.width;
+        public int pixelHeight => Screen.height;
+        public Color backgroundColor { get; set; }
+
+        public Vector3 WorldToScreenPoint(Vector3 p) {
+            var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
+            return new Vector3((local.x / (orthographicSize * aspect) + 1) / 2 * pixelWidth,
+                (local.y / orthographicSize + 1) / 2 * pixelHeight, local.z);
+        }
+        public Ray ViewportPointToRay(Vector3 p) {
+            var offset = transform.right * ((p.x * 2 - 1) * orthographicSize * aspect) + transform.up * ((p.y * 2 - 1) * orthographicSize);
+            return new Ray(transform.position + offset, transform.forward);
+        }
+        public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(new Vector3(p.x / pixelWidth, p.y / pixelHeight, 0));
+    }
+
+    public class AudioClip : Object {
+        public float length { get; set; } = 1f;
+    }
+
+    public class AudioSource : Behaviour {
+        public AudioClip clip { get; set; }
+        public float volume { get; set; } = 1f;
+        public float pitch { get; set; } = 1f;
+        public bool loop { get; set; }
+        public bool mute { get; set; }
+        public float time { get; set; }
+        public bool isPlaying { get; private set; }
+        public int playCount { get; private set; }
+        public void Play() { isPlaying = true; playCount++; }
+        public void PlayOneShot(AudioClip c) { playCount++; }
+        public void Stop() { isPlaying = false; }
+        public void Pause() { isPlaying = false; }
+    }
+
+    public static class AudioListener {
+        public static bool pause { get; set; }
+        public static float volume { get; set; } = 1f;
+    }
+
+    public class ParticleSystem : Component {
+        public bool enableEmission { get; set; } = true;
+        public int emitted { get; private set; }
+        public bool isPlaying { get; private set; }
+        public void Emit(int count) { emitted += count; }
+        public void Simulate(float t) { }
+        public void Play() { isPlaying = true; }
+        public void Stop() { isPlaying = false; }
+    }
+
+    public struct AnimatorStateInfo { }
+
+    public class Animator : Behaviour {
+        public float speed { get; set; } = 1f;
+        public void SetTrigger(string name) { }
+        public void SetBool(string name, bool value) { }
+        public void Play(string state) { }
+        public void Stop() { }
+    }
+
+    [Serializable]
+    public struct Keyframe {
+        public float time, value, inTangent, outTangent;
+        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
+        public Keyframe(float time, float value, float inTangent, float outTangent) {
+            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
+        }
+    }
+
+    /// <summary>Keys evaluated as Unity does: Hermite between keys, clamped outside them.</summary>
+    [Serializable]
+    public class AnimationCurve {
+        public Keyframe[] keys;
+        public AnimationCurve(params Keyframe[] keys) { this.keys = (Keyframe[])keys.Clone(); }
+        public int length => keys.Length;
+        public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
+        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) {
+            var s = (v1 - v0) / (t1 - t0);
+            return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
+        }
+        public float Evaluate(float t) {
+            if (keys.Length == 0) return 0;
+            if (t <= keys[0].time) return keys[0].value;
+            if (t >= keys[keys.Length - 1].time) return keys[keys.Length - 1].value;
+            int i = 0;
+            while (keys[i + 1].time < t) i++;
+            var a = keys[i]; var b = keys[i + 1];
+            float dt = b.time - a.time, s = (t - a.time) / dt;
+            float s2 = s * s, s3 = s2 * s;
+            return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * a.outTangent * dt
+                + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * b.inTangent * dt;
+        }
+    }
+}
