@@ -39,6 +39,9 @@ public class GameUI : MonoBehaviour {
 			string levelTitle = data.localizedString(levelInfo.levelId + " title");
 			pausePanel.levelName.text = levelTitle;
 			gameIntroPanel.levelName.text = levelTitle;
+			gameEndPanel.levelName.text = levelTitle;
+			gameIntroPanel.passengerCount.text = levelInfo.passengerTarget.ToString();
+			gameIntroPanel.timeAvailable.text = levelInfo.timeLimit.ToString();
 		}
 	}
 
@@ -90,8 +93,7 @@ public class GameUI : MonoBehaviour {
 		gameEndPanel.gameObject.SetActive(true);
 		StartCoroutine(animateHats(rating));
 		gameEndPanel.levelSelectButton.onClick.AddListener(levelSelectAction);
-		// The next-level button is wired to the level-select action, not to the next-level action.
-		gameEndPanel.nextLevelButton.onClick.AddListener(levelSelectAction);
+		gameEndPanel.nextLevelButton.onClick.AddListener(nextLevelAction);
 
 		Move statsMoveOut = gameMenu.moveStats;
 		// Shifts the stats origin up 65 units before playing the move, then detaches its target so

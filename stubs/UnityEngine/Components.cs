@@ -196,6 +196,7 @@ namespace UnityEngine {
     [Serializable]
     public class AnimationCurve {
         public Keyframe[] keys;
+        public AnimationCurve() { keys = new Keyframe[0]; }
         public AnimationCurve(params Keyframe[] keys) { this.keys = (Keyframe[])keys.Clone(); }
         public int length => keys.Length;
         public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
