@@ -28,7 +28,7 @@ public static partial class Scenes {
         track("Track C", false, v(12, 0), v(0, 6), v(12, 0.5f), v(12, 4), v(10, 6), v(0.5f, 6));
         track("Track D", false, v(0, 6), v(-12, 0), v(-0.5f, 6), v(-10, 6), v(-12, 4), v(-12, 0.5f));
         track("Track E", false, v(-12, 0), v(-6, -6), v(-12, -0.5f), v(-12, -4), v(-10, -6), v(-6.5f, -6));
-        track("Siding", false, v(0, -6), v(8.5f, -10), v(0.5f, -6.2f), v(4, -8), v(8, -10));
+        track("Siding", false, v(0, -6), v(8.5f, -10), v(0.5f, -6), v(4, -8), v(8, -10));
         trackSwitch(v(0, -6), v(2, 0.6f), v(2, -0.8f));
 
         var person = personPrefab();
@@ -59,14 +59,14 @@ public static partial class Scenes {
     }
 
     /// <summary>A track piece: points "Cube 01"… and "Start"/"End" connectors facing away from it.</summary>
-    static TrackPiece track(string name, bool priority, Vector3 start, Vector3 end, params Vector3[] points) {
+    internal static TrackPiece track(string name, bool priority, Vector3 start, Vector3 end, params Vector3[] points) {
         var piece = obj(name, null, points[0]);
         piece.tag = "Rail";
         piece.AddComponent<TrackPiece>().hasPriority = priority;
         for (int i = 0; i < points.Length; i++)
             obj("Cube " + (i + 1).ToString("00"), piece, points[i] - points[0]).AddComponent<TrackPoint>();
-        connector("Start", piece, start, start - points[1]);
-        connector("End", piece, end, end - points[points.Length - 2]);
+        connector("Start", piece, start, start - points[0]);
+        connector("End", piece, end, end - points[points.Length - 1]);
         return piece.GetComponent<TrackPiece>();
     }
 
@@ -92,7 +92,7 @@ public static partial class Scenes {
         sw.fromConnector = connector("From", g, at, Vector3.left, false);
         sw.toConnector = connector("To", g, at, Vector3.right, false);
         sw.arrows = arrowOffsets.Select((o, i) => { var a = obj("Arrow " + (i + 1), g, o); renderer(a, "Arrow"); return a; }).Reverse().ToArray();
-        box(obj("Switch area", g), new Vector3(3, 1, 3), true).gameObject.AddComponent<TrackSwichCollider>();
+        box(obj("Switch area", g), new Vector3(6, 1, 6), true).gameObject.AddComponent<TrackSwichCollider>();
     }
 
     static GameObject personPrefab() {
