@@ -167,6 +167,9 @@ public class Wagon : MonoBehaviour {
         toPoint = toPoint.nextPoint(fromPoint);
         if (toPoint == null) {
             Debug.Log("END OF RAIL OHNOES!!");
+            var endObject = new GameObject();
+            endObject.transform.position = this.transform.position;
+            LevelControl.levelControl().didCrash(endObject);
             getTrain().crash();
             return;
         }
