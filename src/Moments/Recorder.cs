@@ -7,6 +7,7 @@ using Moments.Encoder;
 using SixLabors.ImageSharp;
 using SixLabors.ImageSharp.Formats.Gif;
 using SixLabors.ImageSharp.PixelFormats;
+using SixLabors.ImageSharp.Processing.Processors.Quantization;
 
 namespace Moments
 {
@@ -110,7 +111,13 @@ namespace Moments
 			string path = Path.Combine(Application.persistentDataPath, filename + ".gif");
 			int workerId = ++nextWorkerId;
 			int delay = Mathf.RoundToInt(100f / framePerSecond);
-			var worker = new Thread(() => encode(workerId, gifFrames, delay, path));
+			var worker = new Thread(() => {
+				try {
+					encode(workerId, gifFrames, delay, path);
+				} catch (Exception e) {
+					Debug.LogError("Recorder worker " + workerId + ": " + e.Message);
+				}
+			});
 			worker.Priority = System.Threading.ThreadPriority.BelowNormal;
 			worker.Start();
 		}
@@ -139,7 +146,11 @@ namespace Moments
 					gif.Frames.RemoveFrame(0);
 				}
 				gif.Metadata.GetGifMetadata().RepeatCount = 0;
-				gif.SaveAsGif(path);
+				// A fixed palette without dithering keeps the encoding quick on a phone.
+				gif.SaveAsGif(path, new GifEncoder() {
+					ColorTableMode = GifColorTableMode.Global,
+					Quantizer = new WebSafePaletteQuantizer(new QuantizerOptions() { Dither = null })
+				});
 			}
 
 			if (OnFileSaved != null) {

@@ -24,6 +24,7 @@ namespace UnityEngine {
         internal static string activeScene = "";
         static string pendingScene;
         static bool loading;
+        static RenderTexture screen;
         internal static bool endOfFrame;
         internal static readonly List<AsyncOperation> asyncOps = new List<AsyncOperation>();
         static readonly List<GameObject> pendingAwake = new List<GameObject>();
@@ -61,7 +62,8 @@ namespace UnityEngine {
             forEachBehaviour("LateUpdate");
             var cam = Camera.main;
             if (cam != null) {
-                var src = new RenderTexture(Screen.width, Screen.height, 24);
+                if (screen == null || screen.width != Screen.width || screen.height != Screen.height) screen = new RenderTexture(Screen.width, Screen.height, 24);
+                var src = screen;
                 foreach (var b in cam.GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled))
                     send(b, "OnRenderImage", src, null);
             }
