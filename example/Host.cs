@@ -44,10 +44,17 @@ public static class Host {
         Engine.Frame();
     }
 
-    /// <summary>What the event system does for a click on an active, enabled, interactable button.</summary>
-    public static void click(string name) {
-        var button = Object.FindObjectsOfType<Button>().FirstOrDefault(b => b.name == name && b.isActiveAndEnabled && b.interactable)
-            ?? throw new ArgumentException("no active, interactable button named " + name);
+    /// <summary>
+    /// What the event system does for a click on an active, enabled, interactable button: the
+    /// first named NAME, or with "NAME N" the Nth of them.
+    /// </summary>
+    public static void click(string target) {
+        var buttons = Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled && b.interactable).ToList();
+        var last = target.LastIndexOf(' ');
+        var named = buttons.Where(b => b.name == target).ToList();
+        if (named.Count == 0 && last > 0 && int.TryParse(target.Substring(last + 1), out var n) && n > 0)
+            named = buttons.Where(b => b.name == target.Substring(0, last)).Skip(n - 1).ToList();
+        var button = named.FirstOrDefault() ?? throw new ArgumentException("no active, interactable button named " + target);
         button.onClick.Invoke();
         Engine.Frame();
     }

@@ -13,6 +13,7 @@ public static partial class Scenes {
 
     static readonly Dictionary<string, Action> builders = new Dictionary<string, Action> {
         { boot, waitScreen },
+        { "Level select", levelSelect },
     };
 
     /// <summary>The level ids of the level table, the first column of Resources/levels.txt.</summary>
@@ -101,7 +102,7 @@ public static partial class Scenes {
     }
 
     /// <summary>The main camera under a rig with DropIn3D, as every scene has it, and the event system.</summary>
-    static Camera cameraRig(Vector3 position, float size, int tappableLayer) {
+    static Camera cameraRig(Vector3 position, float size, int tappableLayer, bool tapsWhileFollowing = false) {
         var rig = obj("Camera rig", null, position);
         rig.AddComponent<DropIn3D>();
         var g = obj("Main Camera", rig);
@@ -115,6 +116,7 @@ public static partial class Scenes {
         handler.maxX = handler.maxZ = 40;
         handler.followZoom = size * 0.7f;
         handler.closeness = size;
+        handler.disableInteractionOnFollow = !tapsWhileFollowing;
         g.AddComponent<Shake>();
         g.AddComponent<Moments.Recorder>();
         obj("EventSystem").AddComponent<EventSystem>();

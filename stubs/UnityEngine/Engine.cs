@@ -91,7 +91,7 @@ namespace UnityEngine {
         }
 
         internal static IEnumerable<MonoBehaviour> liveBehaviours() =>
-            objects.ToList().Where(g => !g.destroyed && g.activeInHierarchy)
+            objects.ToList().Where(g => !g.destroyed && g.activeInHierarchy && !g.isAsset)
                 .SelectMany(g => g.components.OfType<MonoBehaviour>().ToList()).Where(b => !b.destroyed && b.enabled && b.awoken);
 
         static void startPending() {
@@ -124,7 +124,7 @@ namespace UnityEngine {
         /// active and enabled state has changed.
         /// </summary>
         internal static void refresh(GameObject root) {
-            if (loading || root.asset || root.destroyed) return;
+            if (loading || root.isAsset || root.destroyed) return;
             foreach (var t in root.transform.selfAndDescendants(true).ToList()) {
                 var g = t.gameObject;
                 bool active = g.activeInHierarchy;
@@ -169,7 +169,7 @@ namespace UnityEngine {
 
         internal static IEnumerable<Object> findObjects(Type type) {
             foreach (var g in objects.ToList()) {
-                if (g.destroyed || g.asset || !g.activeInHierarchy) continue;
+                if (g.destroyed || g.isAsset || !g.activeInHierarchy) continue;
                 if (type == typeof(GameObject)) yield return g;
                 else foreach (var c in g.components.ToList()) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
             }
@@ -201,7 +201,7 @@ namespace UnityEngine {
         }
 
         static void destroyComponent(Component c) {
-            if (c is MonoBehaviour b && !c.gameObject.asset) {
+            if (c is MonoBehaviour b && !c.gameObject.isAsset) {
                 if (b.enabledMessageSent) { b.enabledMessageSent = false; send(b, "OnDisable"); }
                 if (b.awoken) send(b, "OnDestroy");
                 b.StopAllCoroutines();
@@ -234,8 +234,8 @@ namespace UnityEngine {
 
         static void awakePending() {
             var list = pendingAwake.ToList(); pendingAwake.Clear();
-            foreach (var g in list) if (!g.destroyed && !g.asset && g.transform.parent == null) refresh(g);
-            foreach (var g in list) if (!g.destroyed && !g.asset) refresh(g);
+            foreach (var g in list) if (!g.destroyed && !g.isAsset && g.transform.parent == null) refresh(g);
+            foreach (var g in list) if (!g.destroyed && !g.isAsset) refresh(g);
         }
 
         /// <summary>

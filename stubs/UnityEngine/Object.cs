@@ -75,6 +75,8 @@ namespace UnityEngine {
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
         public bool activeSelf => activeSelfValue;
+        /// <summary>Outside the scene: part of a prefab asset.</summary>
+        internal bool isAsset => transform.root.gameObject.asset;
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public bool isStatic { get; set; }
 
