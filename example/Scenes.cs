@@ -14,6 +14,7 @@ public static partial class Scenes {
     static readonly Dictionary<string, Action> builders = new Dictionary<string, Action> {
         { boot, waitScreen },
         { "Level select", levelSelect },
+        { "Settings", settings },
     };
 
     /// <summary>The level ids of the level table, the first column of Resources/levels.txt.</summary>
