@@ -83,12 +83,14 @@ public static partial class Scenes {
     }
 
     /// <summary>A closed loop of four pieces around a centre, each turning one corner.</summary>
-    static void loop(string name, Vector3 c, float w, float h) {
+    static TrackPiece[] loop(string name, Vector3 c, float w, float h) {
         Vector3 p(float x, float z) => c + v(x, z);
-        track(name + " 1", false, p(0, -h), p(w, 0), p(0.5f, -h), p(w - 2, -h), p(w, -h + 2), p(w, -0.5f));
-        track(name + " 2", false, p(w, 0), p(0, h), p(w, 0.5f), p(w, h - 2), p(w - 2, h), p(0.5f, h));
-        track(name + " 3", false, p(0, h), p(-w, 0), p(-0.5f, h), p(-w + 2, h), p(-w, h - 2), p(-w, 0.5f));
-        track(name + " 4", false, p(-w, 0), p(0, -h), p(-w, -0.5f), p(-w, -h + 2), p(-w + 2, -h), p(-0.5f, -h));
+        return new[] {
+            track(name + " 1", false, p(0, -h), p(w, 0), p(0.5f, -h), p(w - 2, -h), p(w, -h + 2), p(w, -0.5f)),
+            track(name + " 2", false, p(w, 0), p(0, h), p(w, 0.5f), p(w, h - 2), p(w - 2, h), p(0.5f, h)),
+            track(name + " 3", false, p(0, h), p(-w, 0), p(-0.5f, h), p(-w + 2, h), p(-w, h - 2), p(-w, 0.5f)),
+            track(name + " 4", false, p(-w, 0), p(0, -h), p(-w, -0.5f), p(-w, -h + 2), p(-w + 2, -h), p(-0.5f, -h)),
+        };
     }
 
     static GameObject levelsPanelPrefab() {

@@ -15,6 +15,7 @@ public static partial class Scenes {
         { boot, waitScreen },
         { "Level select", levelSelect },
         { "Settings", settings },
+        { "Intro", intro },
     };
 
     /// <summary>The level ids of the level table, the first column of Resources/levels.txt.</summary>

@@ -167,9 +167,12 @@ public class Wagon : MonoBehaviour {
         toPoint = toPoint.nextPoint(fromPoint);
         if (toPoint == null) {
             Debug.Log("END OF RAIL OHNOES!!");
-            var endObject = new GameObject();
-            endObject.transform.position = this.transform.position;
-            LevelControl.levelControl().didCrash(endObject);
+            // A car leaving the end of its road is only thrown off; a train there ends the level.
+            if (!(getTrain() is Car)) {
+                var endObject = new GameObject();
+                endObject.transform.position = this.transform.position;
+                LevelControl.levelControl().didCrash(endObject);
+            }
             getTrain().crash();
             return;
         }

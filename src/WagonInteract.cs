@@ -45,6 +45,9 @@ public class WagonInteract : MonoBehaviour, Interactable {
 			}
         }
 
-        LevelControl.levelControl().didStartTrain();
+        // The intro has no LevelControl.
+        if (LevelControl.levelControl() != null) {
+            LevelControl.levelControl().didStartTrain();
+        }
     }
 }
