@@ -16,6 +16,8 @@ public static partial class Scenes {
         { "Level select", levelSelect },
         { "Settings", settings },
         { "Intro", intro },
+        { "New depot", depot },
+        { "Gift", gift },
     };
 
     /// <summary>The level ids of the level table, the first column of Resources/levels.txt.</summary>

@@ -50,7 +50,7 @@ namespace UnityEngine {
             }
             set { instances = (Material[])value.Clone(); shared = (Material[])value.Clone(); }
         }
-        public Material material { get => materials.FirstOrDefault(); set => materials = new[] { value }; }
+        public Material material { get => materials.FirstOrDefault(); set => sharedMaterials = new[] { value }; }
         public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 

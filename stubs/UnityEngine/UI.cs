@@ -15,21 +15,23 @@ namespace UnityEngine.Events {
     /// </summary>
     [Serializable]
     public abstract class UnityEventBase {
-        internal readonly List<(Object target, string method)> persistent = new List<(Object, string)>();
-        public void AddPersistentListener(Object target, string method) => persistent.Add((target, method));
+        internal readonly List<(Object target, string method, object argument)> persistent = new List<(Object, string, object)>();
+        /// <summary>A scene file's listener: the target's method, called with the event's arguments or with a fixed one.</summary>
+        public void AddPersistentListener(Object target, string method, object argument = null) => persistent.Add((target, method, argument));
         public int GetPersistentEventCount() => persistent.Count;
         protected void invokePersistent(object[] args) {
-            foreach (var (target, method) in persistent.ToList()) {
+            foreach (var (target, method, argument) in persistent.ToList()) {
                 if (!target) continue;
+                var values = argument == null ? args : new[] { argument };
                 var m = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .Where(x => x.Name == method).OrderByDescending(x => x.GetParameters().Length == args.Length).First();
-                try { m.Invoke(target, m.GetParameters().Length == 0 ? null : args); }
+                    .Where(x => x.Name == method).OrderByDescending(x => x.GetParameters().Length == values.Length).First();
+                try { m.Invoke(target, m.GetParameters().Length == 0 ? null : values); }
                 catch (TargetInvocationException e) { Engine.logException(e.InnerException); }
             }
         }
         internal UnityEventBase cloneWith(Func<Object, Object> remap) {
             var c = (UnityEventBase)Activator.CreateInstance(GetType());
-            foreach (var (t, m) in persistent) c.persistent.Add((remap(t), m));
+            foreach (var (t, m, a) in persistent) c.persistent.Add((remap(t), m, a));
             return c;
         }
     }
