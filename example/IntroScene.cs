@@ -56,31 +56,43 @@ public static partial class Scenes {
 
     static TrackPoint[] points(TrackPiece piece) => piece.GetComponentsInChildren<TrackPoint>(true);
 
-    /// <summary>A road tagged "Road" whose lanes "Right" and "Left" each run from "Cube 01" to "Cube 02".</summary>
-    static GameObject roadway(string name, Vector3 from, Vector3 to) {
-        var g = obj(name, null, (from + to) / 2);
+    /// <summary>
+    /// A road tagged "Road" through the given points; its lanes "Right" and "Left" each have a point
+    /// "Cube 01"… at each of them, half a unit to either side.
+    /// </summary>
+    static GameObject roadway(string name, params Vector3[] points) {
+        var g = obj(name, null, (points.First() + points.Last()) / 2);
         g.tag = "Road";
-        var side = Vector3.Cross(Vector3.up, (to - from).normalized) * 0.5f;
+        var side = Vector3.Cross(Vector3.up, (points.Last() - points.First()).normalized) * 0.5f;
         foreach (var (lane, offset) in new[] { ("Right", -side), ("Left", side) }) {
             var l = obj(lane, g);
-            obj("Cube 01", l).transform.position = from + offset;
-            obj("Cube 02", l).transform.position = to + offset;
-            foreach (var p in l.GetComponentsInChildren<Transform>(true).Skip(1)) p.gameObject.AddComponent<TrackPoint>();
+            for (int i = 0; i < points.Length; i++) {
+                var p = obj("Cube " + (i + 1).ToString("00"), l);
+                p.transform.position = points[i] + offset;
+                p.AddComponent<TrackPoint>();
+            }
         }
         return g;
     }
 
-    static Car car(string name, Vector3 at, GameObject person) {
+    /// <summary>A car with a trigger collider, a horn and a CarLookout ahead of it.</summary>
+    static Car car(string name, Vector3 at, GameObject person, string roadSide = "right") {
         var g = obj(name, null, at);
         g.AddComponent<AudioSource>();
         var c = g.AddComponent<Car>();
-        wagonParts(c, person, null, 0);
+        box(g, new Vector3(1, 1, 2), true);
+        c.roadSide = roadSide;
+        c.personPrefab = person;
+        c.length = 2;
         c.speed = 0.06f;
         c.mesh = obj("Mesh", g);
         renderer(c.mesh, "Car");
         box(c.mesh, new Vector3(1, 1, 2)).enabled = false;
         c.mesh.AddComponent<AudioSource>();
         set(c, "usePlayerSkin", false);
+        c.lookout = obj("Lookout", g, new Vector3(0, 0, 2.5f));
+        box(c.lookout, new Vector3(1.5f, 1, 3), true);
+        c.lookout.AddComponent<CarLookout>();
         return c;
     }
 }

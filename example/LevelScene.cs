@@ -45,6 +45,10 @@ public static partial class Scenes {
         train1.wagon = wagon1;
         var train2 = train("Train 2", v(-1, 6), Vector3.left, person, coin, explosion);
 
+        roadsAndCars(person);
+        signal(v(6, 7), v(12, 2));
+        changingTrack(v(30, 0));
+
         var control = obj("LevelControl");
         control.AddComponent<TracksManager>();
         var world = control.AddComponent<WorldController>();
@@ -52,6 +56,8 @@ public static partial class Scenes {
         levelControl.gameUI = ui;
         levelControl.followTrain = train1;
         levelControl.events.Add(new LevelEvent { train = train2, time = 3 });
+        levelControl.events.Add(new LevelEvent { train = Host.find("Car 1").GetComponent<Car>(), time = 2 });
+        levelControl.events.Add(new LevelEvent { train = Host.find("Car 2").GetComponent<Car>(), time = 4 });
         set(levelControl, "worldController", world);
 
         // The level intro's animation closes the intro panel once it has played.
@@ -256,5 +262,47 @@ public static partial class Scenes {
         set(fade, "trigger", 2);
         fade.disableOnFadeOut = true;
         return g.AddComponent<T>();
+    }
+
+    /// <summary>
+    /// Road A runs east at z = -18 and is crossed by road B, which runs south at x = -16; a car on
+    /// road A waits at the crossing while a car on road B is in its lookout. Road C ends beside the
+    /// top of the track with a parked car facing it.
+    /// </summary>
+    static void roadsAndCars(GameObject person) {
+        var roadA = roadway("Road A", v(-30, -18), v(-20, -18), v(10, -18));
+        roadway("Road B", v(-16, -30), v(-16, -8));
+        roadway("Road C", v(4.5f, 2), v(4.5f, 9));
+        car("Car 1", v(-10, -18), person, "left");
+        car("Car 2", v(-16, -19), person, "right");
+        car("Car 3", v(4, 9), person, "right");
+        var crossing = obj("Crossing").AddComponent<LookoutWaitpoint>();
+        crossing.fromPoint = roadA.transform.Find("Left/Cube 02").GetComponent<TrackPoint>();
+        crossing.toPoint = roadA.transform.Find("Left/Cube 03").GetComponent<TrackPoint>();
+        var lookout = obj("Crossing lookout", crossing.gameObject, v(-16, -13.5f));
+        box(lookout, new Vector3(3, 1, 7), true);
+        crossing.lookouts = new List<Lookout> { lookout.AddComponent<Lookout>() };
+    }
+
+    /// <summary>A signal over the track with its lookout further up the line.</summary>
+    static void signal(Vector3 at, Vector3 lookoutAt) {
+        var g = obj("Signal", null, at);
+        box(g, new Vector3(2, 1, 3), true);
+        g.AddComponent<AudioSource>();
+        var s = g.AddComponent<Signal>();
+        s.mesh = renderer(obj("Signal mesh", g), "Signal Stop", "Signal-Go");
+        var lookout = obj("Signal lookout", g);
+        lookout.transform.position = lookoutAt;
+        box(lookout, new Vector3(2, 1, 2), true);
+        lookout.AddComponent<SignalLookout>().parent = s;
+    }
+
+    /// <summary>A spur whose end a ChangingTrackPiece joins to each of its two pieces in turn.</summary>
+    static void changingTrack(Vector3 at) {
+        track("Spur", false, at - v(6, 0), at, at - v(5.5f, 0), at - v(0.5f, 0));
+        var changing = obj("Changing track").AddComponent<ChangingTrackPiece>();
+        changing.interval = 2;
+        track("Turn 1", false, at, at + v(4, 4), at + v(0.5f, 0), at + v(4, 3.5f)).transform.SetParent(changing.transform);
+        track("Turn 2", false, at, at + v(4, -4), at + v(0.5f, 0), at + v(4, -3.5f)).transform.SetParent(changing.transform);
     }
 }

@@ -69,6 +69,20 @@ public class Car: Train {
 		}
 	}
 
+	/// <summary>
+	/// Passing from a waitpoint's fromPoint to its toPoint takes that waitpoint: the car stops for
+	/// "waiting" until checkLookouts finds its lookouts empty.
+	/// </summary>
+	protected override void locationPointUpdated() {
+		foreach(LookoutWaitpoint waitpoint in FindObjectsOfType<LookoutWaitpoint>()) {
+			if(waitpoint.fromPoint == fromPoint && waitpoint.toPoint == toPoint) {
+				currentWaitpoint = waitpoint;
+				stops.Add("waiting");
+				stopsUpdated();
+			}
+		}
+	}
+
 	public override void Update() {
 		// Lookouts are checked before the base update, so releasing a wait takes effect in this
 		// frame's movement.
