@@ -36,7 +36,7 @@ public static partial class Scenes {
         set(controller, "fadeout", fade.AddComponent<Fade>());
         fade.GetComponent<CanvasGroup>().alpha = 0;
         fade.SetActive(false);
-        button("Done", canvas, controller, "done");
+        button("Done", canvas, controller, "done").gameObject.AddComponent<DropIn>();
 
         var trophies = obj("Trophies").AddComponent<TrophiesController>();
         set(trophies, "worldController", trophies.gameObject.AddComponent<WorldController>());
@@ -57,6 +57,7 @@ public static partial class Scenes {
         set(track, "closedDoor", obj("Closed door", g, v(0, 3)));
         set(track, "openDoor", obj("Open door", g, v(0, 3)));
         var t = obj("Depot " + id, g);
+        t.AddComponent<DepotTrainInteract>();
         t.AddComponent<AudioSource>();
         var appear = t.AddComponent<TrainAppear>();
         appear.distance = 4;
@@ -88,7 +89,10 @@ public static partial class Scenes {
         set(control, "gift", obj("Gift").AddComponent<Animator>());
         var open = button("Open", canvas, control, "openGift");
         set(control, "openButton", open.gameObject.AddComponent<Pop>());
+        set(open.gameObject.AddComponent<Pulse>(), "trigger", 2);
+        label("Open text", open.gameObject, "gift open");
         open.gameObject.SetActive(false);
+        obj("Flash before camera").AddComponent<FlashBeforeCamera>().newXPosition = 100;
         var flash = ui("Flash", canvas);
         set(control, "flash", flash.AddComponent<Fade>());
         flash.SetActive(false);
@@ -117,6 +121,7 @@ public static partial class Scenes {
         set(control, "coins", coins);
         var count = text("Coins count", canvas);
         count.gameObject.AddComponent<GiftCoinsLabel>().countTo = 1000;
+        label("Coins title", count.gameObject, "gift coins");
         count.gameObject.SetActive(false);
         set(control, "countLabel", count.gameObject);
         var wagonOfCoins = obj("Coins wagon");

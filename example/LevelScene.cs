@@ -20,7 +20,9 @@ public static partial class Scenes {
             .Select(l => l.Split('\t')).First(r => r[0] == levelId);
         int target = int.Parse(row[3]);
 
-        cameraRig(new Vector3(0, 30, 0), 10, interactableLayer);
+        var camera = cameraRig(new Vector3(0, 30, 0), 10, interactableLayer);
+        camera.gameObject.AddComponent<QualityAdjuster>();
+        camera.gameObject.AddComponent<Screenshot>();
         var ui = levelUI();
 
         track("Track A", false, v(-6, -6), v(0, -6), v(-5.5f, -6), v(-3, -6), v(-0.5f, -6));
@@ -34,6 +36,7 @@ public static partial class Scenes {
         var person = personPrefab();
         var coin = prefab(obj("Coin"));
         renderer(coin, "Coin");
+        coin.AddComponent<SpawnResizer>();
         station("Station A", v(-3, -8), v(-3, -6), 0, 1, target / 2 + 1, person, coin);
         station("Station B", v(-5, 8), v(-5, 6), 1, 0, target / 2 + 1, person, coin);
 
@@ -46,6 +49,13 @@ public static partial class Scenes {
         var train2 = train("Train 2", v(-1, 6), Vector3.left, person, coin, explosion);
 
         roadsAndCars(person);
+        lake(v(8.5f, -10));
+        var announcer = obj("Announcer");
+        announcer.AddComponent<AudioSource>();
+        announcer.AddComponent<Announcer>().audioClips = new[] { new AudioClip { name = "Announcement" } };
+        var smoke = obj("Chimney smoke", null, v(-3, -9));
+        smoke.AddComponent<ParticleSystem>();
+        smoke.AddComponent<Presimulate>().initialSteps = -1;
         signal(v(6, 7), v(12, 2));
         changingTrack(v(30, 0));
 
@@ -214,12 +224,14 @@ public static partial class Scenes {
 
         var intro = ui("Intro panel", canvas).AddComponent<GameIntroPanel>();
         intro.levelName = text("Intro level name", intro.gameObject);
+        label("Intro hint", intro.gameObject, "level intro start");
         intro.passengerCount = text("Intro passengers", intro.gameObject);
         intro.timeAvailable = text("Intro time", intro.gameObject);
         gameUI.gameIntroPanel = intro;
 
         var pausePanel = panel<GamePausePanel>("Pause panel", canvas);
         pausePanel.levelName = text("Pause level name", pausePanel.gameObject);
+        label("Paused", pausePanel.gameObject, "level paused");
         pausePanel.continueButton = button("Continue", pausePanel.gameObject);
         pausePanel.restartButton = button("Restart", pausePanel.gameObject);
         pausePanel.levelSelectButton = button("Pause level select", pausePanel.gameObject);
@@ -227,6 +239,7 @@ public static partial class Scenes {
 
         var end = panel<GameEndPanel>("Win panel", canvas);
         end.levelName = text("Win level name", end.gameObject);
+        label("Level complete", end.gameObject, "level complete");
         end.levelSelectButton = button("Win level select", end.gameObject);
         end.nextLevelButton = button("Next level", end.gameObject);
         end.adButton = button("Ad", end.gameObject);
@@ -238,7 +251,8 @@ public static partial class Scenes {
         fail.tryAgainButton = button("Try again", fail.gameObject);
         fail.levelSelectButton = button("Lose level select", fail.gameObject);
         button("Share", fail.gameObject, fail, "shareCrash");
-        fail.timesUp = text("Times up", fail.gameObject, "Time's up!");
+        fail.timesUp = label("Times up", fail.gameObject, "times up");
+        label("Crashed", fail.gameObject, "level failed");
         var processing = ui("Processing", fail.gameObject);
         processing.SetActive(false);
         set(fail, "processingPanel", processing);
@@ -304,5 +318,15 @@ public static partial class Scenes {
         changing.interval = 2;
         track("Turn 1", false, at, at + v(4, 4), at + v(0.5f, 0), at + v(4, 3.5f)).transform.SetParent(changing.transform);
         track("Turn 2", false, at, at + v(4, -4), at + v(0.5f, 0), at + v(4, -3.5f)).transform.SetParent(changing.transform);
+    }
+
+    /// <summary>Water at the siding's end: what runs into it splashes.</summary>
+    static void lake(Vector3 at) {
+        var g = obj("Lake", null, at);
+        box(g, new Vector3(3, 1, 3), true);
+        var effect = prefab(obj("Splash effect"));
+        effect.AddComponent<ParticleSystem>();
+        effect.AddComponent<DestroyAfter>();
+        set(g.AddComponent<Splash>(), "splashEffect", effect);
     }
 }

@@ -38,6 +38,8 @@ public static partial class Scenes {
         button("Feedback", canvas, select, "sendFeedback");
         select.coinsPanel = ui("Coins panel", canvas);
         select.coinsPanel.AddComponent<Pop>();
+        ui("Shine", select.coinsPanel).AddComponent<Shimmer>();
+        label("Title", canvas, "level select title");
         select.coinsLabel = text("Coins", select.coinsPanel).gameObject.AddComponent<NumberLabel>();
         select.levelsPanelPrefab = levelsPanelPrefab();
         select.regionUnlockButton = regionUnlockPrefab();
@@ -45,7 +47,8 @@ public static partial class Scenes {
         select.worldCompleteScreen = ui("World complete", canvas);
         set(select, "worldCompleteTitleLabel", text("World complete title", select.worldCompleteScreen));
         set(select, "worldCompleteSubtitleLabel", text("World complete subtitle", select.worldCompleteScreen));
-        button("Claim", select.worldCompleteScreen, select, "claimPrize");
+        label("Claim text", button("Claim", select.worldCompleteScreen, select, "claimPrize").gameObject, "world complete claim");
+        label("World complete heading", select.worldCompleteScreen, "world complete title");
         select.worldCompleteScreen.SetActive(false);
         select.trophyScreen = trophyScreen(canvas);
     }
@@ -57,7 +60,7 @@ public static partial class Scenes {
         g.AddComponent<DropIn3D>();
         var w = g.AddComponent<LevelSelectWorld>();
         renderer(obj("Ground", g), "Colors");
-        renderer(obj("Lake", g, new Vector3(3, 0, 3)), "Water");
+        renderer(obj("Lake", g, new Vector3(3, 0, 3)), "Water").gameObject.AddComponent<HideOutsideBounds>();
         set(w, "greyMaterial", new Material("Grey colors"));
         set(w, "whiteMaterial", new Material("White"));
         set(w, "greyWaterMaterial", new Material("Grey water"));
@@ -132,6 +135,8 @@ public static partial class Scenes {
         set(b, "infoPanel", info);
         set(b, "passengerLabel", text("Level passengers", info));
         set(b, "timeLabel", text("Level time", info));
+        label("Passengers caption", info, "level passengers");
+        label("Time caption", info, "level time");
         var hard = button("Hard mode", g);
         hard.gameObject.AddComponent<Pop>();
         hard.gameObject.SetActive(false);

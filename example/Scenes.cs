@@ -62,6 +62,13 @@ public static partial class Scenes {
         return t;
     }
 
+    /// <summary>A text that LocalizedLabel fills from the language file.</summary>
+    static Text label(string name, GameObject parent, string key) {
+        var t = text(name, parent);
+        set(t.gameObject.AddComponent<LocalizedLabel>(), "key", key);
+        return t;
+    }
+
     /// <summary>A button whose click calls target's method, as a scene file's persistent listener.</summary>
     static Button button(string name, GameObject parent, Component target = null, string method = null) {
         var b = ui(name, parent).AddComponent<Button>();

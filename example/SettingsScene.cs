@@ -10,8 +10,8 @@ public static partial class Scenes {
         var control = canvas.AddComponent<SettingsSceneControl>();
         set(control, "soundSetting", text("Sound setting", canvas));
         button("Sounds", canvas, control, "toggleSounds");
-        button("Back", canvas, control, "goToLevelSelect");
-        button("Replay intro", canvas, control, "replayIntro");
+        label("Back text", button("Back", canvas, control, "goToLevelSelect").gameObject, "settings back");
+        label("Replay intro text", button("Replay intro", canvas, control, "replayIntro").gameObject, "settings replay intro");
         button("About us", canvas, control, "showAboutUs");
         set(control, "restorePurchasesButton", button("Restore purchases", canvas, control, "restorePurchases"));
         var removeAds = button("Remove ads", canvas, control, "removeAds");
