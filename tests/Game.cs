@@ -30,6 +30,14 @@ public static class Game {
         Engine.Start(scene);
     }
 
+    /// <summary>Launches a level with fresh progress and runs its first frames.</summary>
+    public static LevelControl level(string level = "World 1-1") {
+        freshData();
+        launch(level);
+        run("wait 0.1");
+        return LevelControl.levelControl();
+    }
+
     public static void run(params string[] script) {
         foreach (var line in script) Host.command(line);
     }

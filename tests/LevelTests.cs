@@ -4,13 +4,6 @@ using UnityEngine.UI;
 using Xunit;
 
 public class LevelTests {
-    static LevelControl start(string level = "World 1-1") {
-        Game.freshData();
-        Game.launch(level);
-        Game.run("wait 0.1");
-        return LevelControl.levelControl();
-    }
-
     static string label(string name) => Game.find<Text>(name).text;
     static TrackPiece piece(string name) => Game.find<TrackPiece>(name);
 
@@ -66,7 +59,7 @@ public class LevelTests {
 
     [Fact]
     public void trainsUnloadTheStationsTypeAndLoadTheMostCommonWaitingOne() {
-        var control = start();
+        var control = Game.level();
         var stationA = Game.find<Station>("Station A");
         Assert.Equal(4, stationA.GetComponentsInChildren<Person>().Length);
         Game.run("wait 3", "tap Train 1", "wait 2");
@@ -81,7 +74,7 @@ public class LevelTests {
 
     [Fact]
     public void stationsUnloadOnlyWagonsOfTheirType() {
-        var control = start();
+        var control = Game.level();
         var train = Game.find<Train>("Train 1");
         train.type = 1;
         train.passengers = 3;
@@ -98,7 +91,7 @@ public class LevelTests {
 
     [Fact]
     public void reachingTheTargetWinsAndSavesTheRatingAndCoins() {
-        var control = start();
+        var control = Game.level();
         Game.run("wait 3", "tap Train 1", "wait 14");
         Assert.True(control.gameOver);
         Assert.True(Game.find<GameEndPanel>("Win panel").gameObject.activeSelf);
@@ -115,7 +108,7 @@ public class LevelTests {
     [InlineData(60.01f, 1)]
     [InlineData(70f, 1)]
     public void ratingFollowsTheTimeAndIsSavedOnlyUpwards(float time, int rating) {
-        var control = start();
+        var control = Game.level();
         Data.data().setLevelCompleted("World 1-1", 2);
         control.time = time;
         control.winLevel();
@@ -125,7 +118,7 @@ public class LevelTests {
 
     [Fact]
     public void clockTurnsYellowUnderTwentySecondsAndRedUnderTen() {
-        var control = start();
+        var control = Game.level();
         control.time = 55;
         Game.run("wait 0.1");
         Assert.Equal(Color.yellow, Game.find<Text>("Time").color);
@@ -136,12 +129,12 @@ public class LevelTests {
 
     [Fact]
     public void nextLevelLoadsTheNextAccessibleLevelOrTheLevelSelect() {
-        var control = start();
+        var control = Game.level();
         control.winLevel();
         Game.run("wait 0.6", "click Next level", "wait 0.1");
         Assert.Equal("World 1-2", Game.scene);
 
-        control = start("World 1-3");
+        control = Game.level("World 1-3");
         control.winLevel();
         Game.run("wait 0.6", "click Next level", "wait 0.6");
         Assert.Equal("Level select", Game.scene);
@@ -149,7 +142,7 @@ public class LevelTests {
 
     [Fact]
     public void hardModeSpeedsTheLevelUpToOneAndAHalf() {
-        var control = start();
+        var control = Game.level();
         Data.data().nextLevelHard = true;
         Game.run("wait 1");
         Assert.True(Time.timeScale > 1.4f && Time.timeScale < 1.52f);

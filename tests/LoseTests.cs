@@ -2,18 +2,11 @@ using UnityEngine;
 using Xunit;
 
 public class LoseTests {
-    static LevelControl start(string level = "World 1-1") {
-        Game.freshData();
-        Game.launch(level);
-        Game.run("wait 0.1");
-        return LevelControl.levelControl();
-    }
-
     static bool active(string name) => GameObject.Find(name) != null;
 
     [Fact]
     public void trainsThatMeetCrashAndTheLoseScreenShowsWithoutTimesUp() {
-        var control = start();
+        var control = Game.level();
         var train2 = Game.find<Train>("Train 2");
         var mesh = train2.mesh;
         Game.run("wait 9.5");
@@ -35,7 +28,7 @@ public class LoseTests {
 
     [Fact]
     public void runningOffTheEndOfTheRailsCrashes() {
-        var control = start();
+        var control = Game.level();
         Game.run("wait 3", "tap Switch", "tap Train 1", "wait 7");
         Assert.True(control.gameOver);
         Assert.Null(GameObject.Find("Train 1"));
@@ -44,7 +37,7 @@ public class LoseTests {
 
     [Fact]
     public void pastTheTimeLimitEveryTrainExplodesAndTimesUpShows() {
-        var control = start();
+        var control = Game.level();
         Game.run("wait 3.1", "tap Train 2", "wait 66.5");
         Assert.False(control.gameOver);
         Game.run("wait 0.5");
@@ -58,7 +51,7 @@ public class LoseTests {
 
     [Fact]
     public void aFinishPastTheLimitCountsAsFailedAndLaterEventsAreIgnored() {
-        var control = start();
+        var control = Game.level();
         control.time = 70.5f;
         control.winLevel();
         Assert.Equal(0, Data.data().statusForLevel("World 1-1"));
@@ -87,12 +80,12 @@ public class LoseTests {
 
     [Fact]
     public void tryAgainReloadsUnlessTheAdCountdownRanOut() {
-        var control = start();
+        var control = Game.level();
         control.time = 71;
         Game.run("wait 1.7", "click Try again", "wait 0.1");
         Assert.Equal(new[] { "World 1-1", "World 1-1" }, Game.loads);
 
-        control = start();
+        control = Game.level();
         Data.data().adCountdown = 1;
         control.time = 71;
         Game.run("wait 1.7", "click Try again", "wait 0.1");
@@ -103,7 +96,7 @@ public class LoseTests {
 
     [Fact]
     public void levelSelectFadesTheMusicDropsTheCameraAndLeaves() {
-        var control = start();
+        var control = Game.level();
         control.time = 71;
         Game.run("wait 1.7", "click Lose level select", "wait 0.3");
         Assert.True(control.gameUI.music.volume < 1);
@@ -115,7 +108,7 @@ public class LoseTests {
 
     [Fact]
     public void pauseStopsTheLevelUntilContinued() {
-        var control = start();
+        var control = Game.level();
         Game.run("click Pause");
         Assert.False(control.paused);
         Game.run("wait 3", "tap Train 1", "wait 0.5", "click Pause");
@@ -138,7 +131,7 @@ public class LoseTests {
 
     [Fact]
     public void pauseIsIgnoredAfterTheEndAndTheAppPausesAfterTheFirstSecond() {
-        var control = start();
+        var control = Game.level();
         Engine.ApplicationPause(true);
         Assert.False(control.paused);
         Game.run("wait 3");

@@ -3,17 +3,11 @@ using UnityEngine;
 using Xunit;
 
 public class RoadTests {
-    static void start() {
-        Game.freshData();
-        Game.launch("World 1-1");
-        Game.run("wait 0.1");
-    }
-
     static Car car(string name) => Game.find<Car>(name);
 
     [Fact]
     public void carsTakeTheirLaneAndStopForAMovingCarInTheirLookout() {
-        start();
+        Game.level();
         Assert.Equal("Left", car("Car 1").toPoint.transform.parent.name);
         Assert.Equal("Road A", car("Car 1").toPoint.transform.parent.parent.name);
         Assert.Equal("Right", car("Car 2").fromPoint.transform.parent.name);
@@ -29,7 +23,7 @@ public class RoadTests {
 
     [Fact]
     public void aCarWaitsAtTheCrossingUntilItsLookoutsAreEmpty() {
-        start();
+        Game.level();
         Game.run("wait 5.8");
         var car1 = car("Car 1");
         Assert.Contains("waiting", car1.stops);
@@ -42,7 +36,7 @@ public class RoadTests {
 
     [Fact]
     public void aWagonInACarsLookoutSoundsItsHorn() {
-        start();
+        Game.level();
         Assert.False(car("Car 3").GetComponent<AudioSource>().isPlaying);
         Game.run("wait 3", "tap Train 1", "wait 8");
         Assert.False(car("Car 3").GetComponent<AudioSource>().isPlaying);
@@ -52,7 +46,7 @@ public class RoadTests {
 
     [Fact]
     public void aSignalBlinksWhileATrainPassesUnlessItsLookoutSawOne() {
-        start();
+        Game.level();
         var signal = Game.find<Signal>("Signal");
         Game.run("wait 3", "tap Train 1");
         var colors = signal.mesh.materials.Select(m => m.color).ToArray();
@@ -72,7 +66,7 @@ public class RoadTests {
 
     [Fact]
     public void aChangingTrackRelinksItsPiecesInTurn() {
-        start();
+        Game.level();
         var spur = Game.find<TrackPiece>("Spur");
         var turn1 = Game.find<TrackPiece>("Turn 1").startPoint;
         var turn2 = Game.find<TrackPiece>("Turn 2").startPoint;
