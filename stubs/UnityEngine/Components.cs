@@ -10,10 +10,8 @@ namespace UnityEngine {
         public Material(Material source) { name = source.name; color = source.color; }
         public Color color { get; set; } = Color.white;
         public int renderQueue { get; set; } = 2000;
-        public Texture mainTexture { get; set; }
         readonly System.Collections.Generic.Dictionary<string, float> floats = new System.Collections.Generic.Dictionary<string, float>();
         public void SetFloat(string property, float value) => floats[property] = value;
-        public float GetFloat(string property) => floats.TryGetValue(property, out var v) ? v : 0;
     }
 
     public class Shader : Object { }
@@ -30,7 +28,6 @@ namespace UnityEngine {
     public struct CombineInstance {
         public Mesh mesh;
         public Matrix4x4 transform;
-        public int subMeshIndex;
     }
 
     public class Renderer : Component {
@@ -51,7 +48,6 @@ namespace UnityEngine {
             set { instances = (Material[])value.Clone(); shared = (Material[])value.Clone(); }
         }
         public Material material { get => materials.FirstOrDefault(); set => sharedMaterials = new[] { value }; }
-        public bool isVisible => enabled && gameObject.activeInHierarchy;
     }
 
     public class MeshRenderer : Renderer { }
@@ -64,13 +60,8 @@ namespace UnityEngine {
     public class Texture : Object {
         public int width { get; protected set; }
         public int height { get; protected set; }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
     public enum TextureFormat { RGB24, ARGB32, RGBA32 }
-    public enum RenderTextureFormat { ARGB32, Default }
 
     public class Texture2D : Texture {
         internal Color32[] pixels;
@@ -79,28 +70,21 @@ namespace UnityEngine {
             this.width = width; this.height = height; pixels = new Color32[width * height];
         }
         public Color32[] GetPixels32() => (Color32[])pixels.Clone();
-        public void SetPixels32(Color32[] colors) { pixels = (Color32[])colors.Clone(); }
         public void ReadPixels(Rect source, int destX, int destY) {
             var rt = RenderTexture.active;
             for (int y = 0; y < (int)source.height && y + destY < height; y++)
                 for (int x = 0; x < (int)source.width && x + destX < width; x++)
                     pixels[(y + destY) * width + x + destX] = rt == null ? new Color32(0, 0, 0, 255) : rt.pixel((int)source.x + x, (int)source.y + y);
         }
-        public void Apply() { }
-        public void Resize(int w, int h) { width = w; height = h; pixels = new Color32[w * h]; }
     }
 
     public class RenderTexture : Texture {
         internal Color32[] pixels;
         public static RenderTexture active { get; set; }
-        public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.ARGB32) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) {
+        public RenderTexture(int width, int height, int depth) {
             this.width = width; this.height = height; pixels = Enumerable.Repeat(new Color32(0, 0, 0, 255), width * height).ToArray();
         }
         internal Color32 pixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : new Color32(0, 0, 0, 255);
-        public void Release() { }
-        public bool Create() => true;
-        public void DiscardContents() { }
     }
 
     public static class Graphics {
@@ -125,7 +109,6 @@ namespace UnityEngine {
         public float aspect => (float)pixelWidth / pixelHeight;
         public int pixelWidth => Screen.width;
         public int pixelHeight => Screen.height;
-        public Color backgroundColor { get; set; }
 
         public Vector3 WorldToScreenPoint(Vector3 p) {
             var local = Quaternion.Inverse(transform.rotation) * (p - transform.position);
@@ -148,12 +131,9 @@ namespace UnityEngine {
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public float time { get; set; }
         public bool isPlaying { get; private set; }
-        public int playCount { get; private set; }
-        public void Play() { isPlaying = true; playCount++; }
-        public void PlayOneShot(AudioClip c) { playCount++; }
+        public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
         public void Pause() { isPlaying = false; }
     }
@@ -177,8 +157,6 @@ namespace UnityEngine {
 
     public class Animator : Behaviour {
         public float speed { get; set; } = 1f;
-        public void SetTrigger(string name) { }
-        public void SetBool(string name, bool value) { }
         public void Play(string state) { }
         public void Stop() { }
     }

@@ -15,7 +15,6 @@ namespace UnityEngine {
         public static float step = 1f / 60f;
         /// <summary>The host's hook: the builder of a named scene, or null where it has none.</summary>
         public static Func<string, Action> sceneFor = name => null;
-        public static readonly List<string> errors = new List<string>();
         public static int frameCount { get; private set; }
 
         internal static readonly List<GameObject> objects = new List<GameObject>();
@@ -32,7 +31,7 @@ namespace UnityEngine {
         /// <summary>Forgets every object and timer, as a fresh start of the player.</summary>
         public static void Reset() {
             foreach (var g in objects.ToList()) destroyNow(g);
-            objects.Clear(); toDestroy.Clear(); coroutines.Clear(); asyncOps.Clear(); errors.Clear(); pendingAwake.Clear();
+            objects.Clear(); toDestroy.Clear(); coroutines.Clear(); asyncOps.Clear(); pendingAwake.Clear();
             pendingScene = null; activeScene = ""; frameCount = 0;
             Time.reset();
             Physics.reset();
@@ -173,11 +172,6 @@ namespace UnityEngine {
                 if (type == typeof(GameObject)) yield return g;
                 else foreach (var c in g.components.ToList()) if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
             }
-        }
-
-        internal static void destroyLater(Object obj, float t) {
-            var host = liveBehaviours().FirstOrDefault();
-            if (host != null) Dispatcher.after(host, t, () => Object.Destroy(obj));
         }
 
         static void destroyPending() {

@@ -7,10 +7,8 @@ namespace UnityEngine {
     public class Object {
         string _name;
         internal bool destroyed;
-        internal bool pendingDestroy;
 
         public virtual string name { get => _name; set => _name = value; }
-        public HideFlags hideFlags { get; set; }
 
         static bool IsNull(Object o) => o is null || o.destroyed;
         public static implicit operator bool(Object o) => !IsNull(o);
@@ -22,16 +20,11 @@ namespace UnityEngine {
         public override bool Equals(object o) => o is Object u ? this == u : o is null && IsNull(this);
         public override int GetHashCode() => System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
         public override string ToString() => name;
-        public int GetInstanceID() => GetHashCode();
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) {
+        public static void Destroy(Object obj) {
             if (IsNull(obj)) return;
-            if (t > 0) { Engine.destroyLater(obj, t); return; }
-            obj.pendingDestroy = true;
             Engine.toDestroy.Add(obj);
         }
-        public static void DestroyImmediate(Object obj) => Engine.destroyNow(obj);
 
         public static void DontDestroyOnLoad(Object target) {
             var go = target as GameObject ?? (target as Component)?.gameObject;
@@ -44,10 +37,6 @@ namespace UnityEngine {
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.findObjects(typeof(T)).Cast<T>().ToArray();
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();
     }
-
-    public enum HideFlags { None = 0, HideAndDontSave = 61 }
-
-    public enum PrimitiveType { Cube }
 
     public sealed class GameObject : Object {
         internal readonly List<Component> components = new List<Component>();
@@ -78,7 +67,6 @@ namespace UnityEngine {
         /// <summary>Outside the scene: part of a prefab asset.</summary>
         internal bool isAsset => transform.root.gameObject.asset;
         public bool activeInHierarchy => activeSelfValue && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
 
         public void SetActive(bool value) {
             if (activeSelfValue == value) return;
@@ -107,12 +95,6 @@ namespace UnityEngine {
 
         public static GameObject Find(string name) => Engine.findObjects(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == name);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.findObjects(typeof(GameObject)).Cast<GameObject>().Where(g => g.tag == tag).ToArray();
-        public static GameObject FindWithTag(string tag) => FindGameObjectsWithTag(tag).FirstOrDefault();
-        public static GameObject CreatePrimitive(PrimitiveType type) {
-            var g = new GameObject("Cube");
-            g.AddComponent<MeshFilter>(); g.AddComponent<MeshRenderer>(); g.AddComponent<BoxCollider>();
-            return g;
-        }
     }
 
     public class Component : Object {
@@ -167,21 +149,11 @@ namespace UnityEngine {
             c.advance();
             return c;
         }
-        public void StopCoroutine(Coroutine c) { if (c != null) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in coroutines) c.done = true; coroutines.Clear(); }
-        public void Invoke(string methodName, float time) => Dispatcher.after(this, time, () => Engine.send(this, methodName));
-        public static void print(object message) => Debug.Log(message);
-    }
-
-    static class Dispatcher {
-        public static void after(MonoBehaviour b, float t, Action a) => b.StartCoroutine(wait(t, a));
-        static System.Collections.IEnumerator wait(float t, Action a) { yield return new WaitForSeconds(t); a(); }
     }
 
     public class StateMachineBehaviour : ScriptableObject {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
     public class ScriptableObject : Object { }

@@ -7,7 +7,6 @@ using System.Linq;
 namespace UnityEngine {
     public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
     [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
-    public enum ForceMode { Force, Impulse }
 
     public class Collider : Component {
         public bool enabled { get; set; } = true;
@@ -33,17 +32,13 @@ namespace UnityEngine {
     public class Rigidbody : Component {
         public float mass { get; set; } = 1f;
         public Vector3 velocity { get; set; }
-        public bool isKinematic { get; set; }
-        public bool useGravity { get; set; } = true;
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 force { get; private set; }
         public void AddForce(Vector3 f) { force += f; }
-        public void AddForce(Vector3 f, ForceMode mode) { force += f; }
     }
 
     public class ConstantForce : Behaviour {
         public Vector3 force { get; set; }
-        public Vector3 relativeForce { get; set; }
     }
 
     public struct RaycastHit {

@@ -13,10 +13,8 @@ namespace UnityEngine {
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad => time - levelStart;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount => Engine.frameCount;
         static float levelStart;
         internal static void advance(float step) {
             unscaledDeltaTime = step; unscaledTime += step;
@@ -28,11 +26,7 @@ namespace UnityEngine {
 
     public static class Debug {
         public static void Log(object message) => Console.WriteLine(message);
-        public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
-        public static void LogError(object message) {
-            Engine.errors.Add(message?.ToString());
-            Console.WriteLine("Error: " + message);
-        }
+        public static void LogError(object message) => Console.WriteLine("Error: " + message);
     }
 
     /// <summary>A key/value store kept in a file under Application.persistentDataPath.</summary>
@@ -87,7 +81,6 @@ namespace UnityEngine {
     }
 
     public enum SystemLanguage { Chinese, Danish, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish, ChineseSimplified, ChineseTraditional, Unknown }
-    public enum RuntimePlatform { Android, LinuxPlayer }
 
     public static class Application {
         /// <summary>The folder named by GAME_DATA_PATH, or one under the user's home.</summary>
@@ -101,17 +94,15 @@ namespace UnityEngine {
         }
         public static int targetFrameRate { get; set; } = -1;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
         public static void OpenURL(string url) => Console.WriteLine("OpenURL: " + url);
         public static void CaptureScreenshot(string filename, int superSize = 0) => Console.WriteLine("CaptureScreenshot: " + filename);
-        public static void Quit() { }
     }
 
     public static class SystemInfo {
         public static string deviceUniqueIdentifier => "stand-in-device-0001";
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
+
 
     public static class Screen {
         public static int width { get; private set; } = 1280;
@@ -129,12 +120,10 @@ namespace UnityEngine {
         public static ShadowResolution shadowResolution { get; set; } = ShadowResolution.Medium;
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public static class SleepTimeout { public const int NeverSleep = -1; }
+
     public struct Touch {
         public Vector2 position;
-        public TouchPhase phase;
-        public int fingerId;
-        public Vector2 deltaPosition;
     }
 
     public static class Input {
@@ -156,16 +145,12 @@ namespace UnityEngine {
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
         public static Quaternion rotation => Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f));
-        public static Vector3 insideUnitSphere {
-            get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1); return v; }
-        }
     }
 
     [AttributeUsage(AttributeTargets.Field)] public class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.All)] public class HideInInspector : Attribute { }
     public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-    public class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
     public class ExecuteInEditMode : Attribute { }
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public class RequireComponent : Attribute {
@@ -181,8 +166,6 @@ namespace UnityEngine {
             if (i < 0) { names.Add(name); i = names.Count - 1; }
             return i;
         }
-        public static string LayerToName(int layer) => layer < names.Count ? names[layer] : "";
-        public static int GetMask(params string[] layerNames) { int m = 0; foreach (var n in layerNames) m |= 1 << NameToLayer(n); return m; }
         public static implicit operator int(LayerMask m) => m.value;
         public static implicit operator LayerMask(int v) => new LayerMask { value = v };
     }
@@ -191,20 +174,17 @@ namespace UnityEngine {
         public static Color color { get; set; }
         public static void DrawLine(Vector3 from, Vector3 to) { }
         public static void DrawSphere(Vector3 center, float radius) { }
-        public static void DrawWireCube(Vector3 center, Vector3 size) { }
     }
 }
 
 namespace UnityEngine.SceneManagement {
     public struct Scene {
         public string name { get; internal set; }
-        public bool isLoaded => true;
     }
 
     public static class SceneManager {
         public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
         public static void LoadScene(string name) => Engine.loadScene(name);
-        public static void LoadScene(int index) => Engine.loadScene(index.ToString());
         public static AsyncOperation LoadSceneAsync(string name) {
             var op = new AsyncOperation { scene = name };
             Engine.asyncOps.Add(op);

@@ -58,7 +58,6 @@ namespace UnityEngine {
             var v = Quaternion.Inverse(localRotation) * (p - localPosition);
             return new Vector3(div(v.x, localScale.x), div(v.y, localScale.y), div(v.z, localScale.z));
         }
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
 
         public Matrix4x4 localToWorldMatrix {
             get {
@@ -92,8 +91,6 @@ namespace UnityEngine {
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
         public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z), space);
         public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-        public void LookAt(Vector3 target) => rotation = Quaternion.LookRotation(target - position);
-        public void LookAt(Transform target) => LookAt(target.position);
 
         public Transform Find(string path) {
             var t = this;
@@ -105,15 +102,12 @@ namespace UnityEngine {
         }
         public Transform FindChild(string name) => Find(name);
 
-        public int GetSiblingIndex() => parentValue == null ? 0 : parentValue.children.IndexOf(this);
         public void SetSiblingIndex(int index) {
             if (parentValue == null) return;
             parentValue.children.Remove(this);
             parentValue.children.Insert(Mathf.Clamp(index, 0, parentValue.children.Count), this);
         }
         public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentValue) if (t == p) return true; return false; }
 
         internal IEnumerable<Transform> selfAndDescendants(bool includeInactive) {
             if (!includeInactive && !gameObject.activeInHierarchy) yield break;
@@ -127,8 +121,6 @@ namespace UnityEngine {
         public Vector2 anchoredPosition { get => localPosition; set => localPosition = new Vector3(value.x, value.y, localPosition.z); }
         public Vector2 sizeDelta { get; set; } = new Vector2(100, 100);
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin { get; set; }
-        public Vector2 anchorMax { get; set; }
         public Rect rect => new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y);
         public void GetWorldCorners(Vector3[] corners) {
             var r = rect;

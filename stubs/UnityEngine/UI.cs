@@ -18,7 +18,6 @@ namespace UnityEngine.Events {
         internal readonly List<(Object target, string method, object argument)> persistent = new List<(Object, string, object)>();
         /// <summary>A scene file's listener: the target's method, called with the event's arguments or with a fixed one.</summary>
         public void AddPersistentListener(Object target, string method, object argument = null) => persistent.Add((target, method, argument));
-        public int GetPersistentEventCount() => persistent.Count;
         protected void invokePersistent(object[] args) {
             foreach (var (target, method, argument) in persistent.ToList()) {
                 if (!target) continue;
@@ -40,7 +39,6 @@ namespace UnityEngine.Events {
     public class UnityEvent : UnityEventBase {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() {
             invokePersistent(new object[0]);
@@ -52,7 +50,6 @@ namespace UnityEngine.Events {
     public class UnityEvent<T0> : UnityEventBase {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke(T0 arg) {
             invokePersistent(new object[] { arg });
@@ -65,7 +62,6 @@ namespace UnityEngine {
     public class CanvasRenderer : Component {
         public float alpha = 1f;
         public void SetAlpha(float a) { alpha = a; }
-        public float GetAlpha() => alpha;
     }
 
     public class Canvas : Behaviour {
@@ -75,7 +71,6 @@ namespace UnityEngine {
     public class CanvasGroup : Behaviour {
         public float alpha { get; set; } = 1f;
         public bool interactable { get; set; } = true;
-        public bool blocksRaycasts { get; set; } = true;
     }
 
     public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
@@ -91,7 +86,6 @@ namespace UnityEngine.UI {
         public CanvasRenderer canvasRenderer => renderer ?? (renderer = new CanvasRenderer());
         /// <summary>Sets the alpha at once: nothing is drawn in between.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
-        public void CrossFadeColor(Color c, float duration, bool ignoreTimeScale, bool useAlpha) { }
         public Material material { get; set; }
         public RectTransform rectTransform => transform as RectTransform;
     }
@@ -106,7 +100,6 @@ namespace UnityEngine.UI {
 
     public class Image : MaskableGraphic {
         public Sprite sprite { get; set; }
-        public float fillAmount { get; set; } = 1f;
     }
 
     public class RawImage : MaskableGraphic {
@@ -115,7 +108,6 @@ namespace UnityEngine.UI {
 
     public class Selectable : MonoBehaviour {
         public bool interactable { get; set; } = true;
-        public Graphic targetGraphic { get; set; }
         public Image image => GetComponent<Image>();
     }
 
@@ -128,8 +120,7 @@ namespace UnityEngine.UI {
 }
 
 namespace UnityEngine.EventSystems {
-    public class BaseEventData { }
-    public class PointerEventData : BaseEventData {
+    public class PointerEventData {
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
     }
@@ -150,7 +141,7 @@ namespace UnityEngine {
     /// The Android calls of the ad and share services: each call is printed and answered with a
     /// new stand-in object or a default value; a runnable handed on runs at once.
     /// </summary>
-    public class AndroidJavaObject : IDisposable {
+    public class AndroidJavaObject {
         protected readonly string className;
         public AndroidJavaObject(string className, params object[] args) {
             this.className = className;
@@ -177,7 +168,6 @@ namespace UnityEngine {
             return answer<T>(field);
         }
         static T answer<T>(string name) => typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(name) : default(T);
-        public void Dispose() { }
     }
 
     public class AndroidJavaClass : AndroidJavaObject {
