@@ -1,6 +1,5 @@
 // The host's level scene: one placeholder layout for every level id of the level table.
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,9 +15,7 @@ public static partial class Scenes {
     /// stations, a train with a wagon and a second train that a level event starts.
     /// </summary>
     static void level(string levelId) {
-        var row = File.ReadAllLines(Path.Combine(System.AppContext.BaseDirectory, "Resources", "levels.txt"))
-            .Select(l => l.Split('\t')).First(r => r[0] == levelId);
-        int target = int.Parse(row[3]);
+        int target = int.Parse(levelRows.First(r => r[0] == levelId)[3]);
 
         var camera = cameraRig(new Vector3(0, 30, 0), 10, interactableLayer);
         camera.gameObject.AddComponent<QualityAdjuster>();

@@ -20,9 +20,12 @@ public static partial class Scenes {
         { "Gift", gift },
     };
 
-    /// <summary>The level ids of the level table, the first column of Resources/levels.txt.</summary>
-    public static string[] levelIds => File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "levels.txt"))
-        .Skip(1).Select(l => l.Split('\t')[0]).Where(id => id.Length > 0).ToArray();
+    /// <summary>The rows of the level table, Resources/levels.txt, without its header.</summary>
+    static readonly string[][] levelRows = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", "levels.txt"))
+        .Skip(1).Where(l => l.Length > 0).Select(l => l.Split('\t')).ToArray();
+
+    /// <summary>The level ids of the level table, its first column.</summary>
+    static string[] levelIds => levelRows.Select(r => r[0]).ToArray();
 
     /// <summary>The builder of a scene, or null where the host has none by that name.</summary>
     public static Action builderFor(string name) {

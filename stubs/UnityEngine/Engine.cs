@@ -80,7 +80,8 @@ namespace UnityEngine {
 
         /// <summary>Marks an object and its children as a prefab asset: outside the scene, kept across loads.</summary>
         public static GameObject Prefab(GameObject g) {
-            foreach (var t in g.transform.selfAndDescendants(true)) { t.gameObject.asset = true; objects.Remove(t.gameObject); }
+            g.asset = true;
+            foreach (var t in g.transform.selfAndDescendants(true)) objects.Remove(t.gameObject);
             return g;
         }
 
@@ -208,7 +209,7 @@ namespace UnityEngine {
 
         static void loadPending() {
             var op = asyncOps.FirstOrDefault(o => !o.held);
-            if (op != null) { asyncOps.Clear(); op.isDone = true; pendingScene = op.scene; }
+            if (op != null) { asyncOps.Clear(); pendingScene = op.scene; }
             if (pendingScene == null) return;
             var name = pendingScene; pendingScene = null;
             var build = sceneFor(name);
@@ -227,9 +228,9 @@ namespace UnityEngine {
         }
 
         static void awakePending() {
+            // In creation order, so each parent wakes before its children.
             var list = pendingAwake.ToList(); pendingAwake.Clear();
-            foreach (var g in list) if (!g.destroyed && !g.isAsset && g.transform.parent == null) refresh(g);
-            foreach (var g in list) if (!g.destroyed && !g.isAsset) refresh(g);
+            foreach (var g in list) if (!g.destroyed) refresh(g);
         }
 
         /// <summary>
@@ -271,7 +272,10 @@ namespace UnityEngine {
                     clone.name = go.name + "(Clone)";
                     foreach (var pair in map.ToList()) if (pair.Key is Component oc) copyFields(oc, (Component)pair.Value, map);
                 } finally { loading = wasLoading; }
-                if (!loading) { pendingAwake.Remove(clone); foreach (var t in clone.transform.selfAndDescendants(true)) pendingAwake.Remove(t.gameObject); refresh(clone); }
+                if (!loading) {
+                    foreach (var t in clone.transform.selfAndDescendants(true)) pendingAwake.Remove(t.gameObject);
+                    refresh(clone);
+                }
                 return map[original];
             }
             var copy = (Object)Activator.CreateInstance(original.GetType(), true);
@@ -350,11 +354,7 @@ namespace UnityEngine {
         internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 
         internal bool ready(bool atEndOfFrame) {
-            switch (waitFor) {
-                case Coroutine other: return other.done;
-                case AsyncOperation op: return op.isDone;
-                case WaitForSeconds _: return !atEndOfFrame && Time.time >= resumeAt;
-            }
+            if (waitFor is WaitForSeconds) return !atEndOfFrame && Time.time >= resumeAt;
             return atEndOfFrame == resumeAtEnd && Engine.frameCount >= resumeFrame;
         }
 
@@ -386,8 +386,6 @@ namespace UnityEngine {
 
     public class AsyncOperation : YieldInstruction {
         internal bool held;
-        public bool isDone { get; internal set; }
-        public float progress => isDone ? 1f : 0.9f;
         public bool allowSceneActivation {
             get => !held;
             set { held = !value; }
