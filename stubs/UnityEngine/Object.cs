@@ -32,7 +32,6 @@ namespace UnityEngine {
         }
 
         public static T Instantiate<T>(T original) where T : Object => (T)Engine.instantiate(original);
-        public static Object Instantiate(Object original) => Engine.instantiate(original);
 
         public static T[] FindObjectsOfType<T>() where T : Object => Engine.findObjects(typeof(T)).Cast<T>().ToArray();
         public static T FindObjectOfType<T>() where T : Object => FindObjectsOfType<T>().FirstOrDefault();

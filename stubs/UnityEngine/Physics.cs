@@ -114,11 +114,9 @@ namespace UnityEngine {
         }
 
         static void send((Collider a, Collider b) p, string message) {
-            if (p.a && p.b) {
-                foreach (var m in p.a.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Engine.send(m, message, p.b);
-                if (p.a && p.b)
-                    foreach (var m in p.b.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Engine.send(m, message, p.a);
-            }
+            foreach (var (to, other) in new[] { (p.a, p.b), (p.b, p.a) })
+                if (to && other)
+                    foreach (var m in to.GetComponents<MonoBehaviour>().Where(m => m.isActiveAndEnabled)) Engine.send(m, message, other);
         }
     }
 }

@@ -49,7 +49,6 @@ namespace UnityEngine {
             Save();
         }
         public static void Save() {
-            Directory.CreateDirectory(Application.persistentDataPath);
             File.WriteAllText(file, JsonSerializer.Serialize(store));
         }
         public static bool HasKey(string key) => store.ContainsKey(key);
