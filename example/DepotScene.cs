@@ -4,22 +4,22 @@ using UnityEngine;
 using UnityEngine.UI;
 
 public static partial class Scenes {
-    /// <summary>The trains: one a depot track and a skin each, in this order.</summary>
-    static readonly (string id, string country, string year, bool available)[] trains = {
-        ("model1", "uk", "1830", true), ("hst", "uk", "1976", true), ("rabe", "switzerland", "1938", false), ("ice", "germany", "1991", true),
+    /// <summary>The trains, with the names they are shown by: one a depot track and a skin each, in this order.</summary>
+    static readonly (string id, string name, string country, string year, bool available)[] trains = {
+        ("model1", "Model 1", "uk", "1830", true), ("hst", "High Speed Train", "uk", "1976", true),
+        ("rabe", "Mountain Railcar", "switzerland", "1938", false), ("ice", "Intercity Express", "germany", "1991", true),
     };
 
     static TrainsController trainsController(GameObject g) {
         var c = g.AddComponent<TrainsController>();
-        c.trains = trains.Select((t, i) => new TrainInfo { index = i, id = t.id, title = "train " + t.id, country = t.country, year = t.year, available = t.available }).ToArray();
+        c.trains = trains.Select((t, i) => new TrainInfo { index = i, id = t.id, title = t.name, country = t.country, year = t.year, available = t.available }).ToArray();
         return c;
     }
 
     static void depot() {
         cameraRig(new Vector3(0, 20, 0), 6, interactableLayer);
         loop("Depot track", v(0, 0), 10, 6);
-        var canvas = ui("Canvas", null);
-        canvas.AddComponent<Canvas>();
+        var canvas = screenCanvas();
         var controller = obj("Depot").AddComponent<DepotController>();
         set(controller, "trainsController", trainsController(controller.gameObject));
         set(controller, "tracks", trains.Select((t, i) => depotTrack(i, t.id, t.country, t.year)).ToArray());
@@ -80,8 +80,7 @@ public static partial class Scenes {
 
     static void gift() {
         cameraRig(new Vector3(0, 20, 0), 6, interactableLayer);
-        var canvas = ui("Canvas", null);
-        canvas.AddComponent<Canvas>();
+        var canvas = screenCanvas();
         var g = obj("Gift scene");
         g.AddComponent<AudioSource>();
         var control = g.AddComponent<GiftSceneControl>();

@@ -45,18 +45,26 @@ public static class Host {
     }
 
     /// <summary>
-    /// What the event system does for a click on an active, enabled, interactable button: the
-    /// first named NAME, or with "NAME N" the Nth of them.
+    /// What the event system does for a click on a button that a player could hit: active, enabled,
+    /// interactable, its canvas's GraphicRaycaster enabled and not scaled to nothing. Clicks the
+    /// first named NAME, or with "NAME N" the Nth of them; an exception from its listeners is logged.
     /// </summary>
     public static void click(string target) {
-        var buttons = Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled && b.interactable).ToList();
+        var buttons = Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled && b.interactable && hittable(b)).ToList();
         var last = target.LastIndexOf(' ');
         var named = buttons.Where(b => b.name == target).ToList();
         if (named.Count == 0 && last > 0 && int.TryParse(target.Substring(last + 1), out var n) && n > 0)
             named = buttons.Where(b => b.name == target.Substring(0, last)).Skip(n - 1).ToList();
         var button = named.FirstOrDefault() ?? throw new ArgumentException("no active, interactable button named " + target);
-        button.onClick.Invoke();
+        try { button.onClick.Invoke(); }
+        catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
         Engine.Frame();
+    }
+
+    static bool hittable(Button b) {
+        var raycaster = b.GetComponentInParent<Canvas>()?.GetComponent<GraphicRaycaster>();
+        var scale = b.transform.lossyScale;
+        return raycaster != null && raycaster.isActiveAndEnabled && scale.x != 0 && scale.y != 0;
     }
 
     /// <summary>The scene's name and each active Text's object name and text.</summary>

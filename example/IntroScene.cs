@@ -23,8 +23,7 @@ public static partial class Scenes {
         car.toPoint = road.transform.Find("Right/Cube 02").GetComponent<TrackPoint>();
         car.fromPoint = road.transform.Find("Right/Cube 01").GetComponent<TrackPoint>();
 
-        var canvas = ui("Canvas", null);
-        canvas.AddComponent<Canvas>();
+        var canvas = screenCanvas();
         var hand = ui("Hand", canvas);
         var handFade = hand.AddComponent<Fade>();
         hand.GetComponent<CanvasGroup>().alpha = 0;

@@ -187,8 +187,7 @@ public static partial class Scenes {
 
     /// <summary>The level's canvas: the HUD, its panels, sounds and music.</summary>
     static GameUI levelUI() {
-        var canvas = ui("Canvas", null);
-        canvas.AddComponent<Canvas>();
+        var canvas = screenCanvas();
         var gameUI = canvas.AddComponent<GameUI>();
         gameUI.crashAudio = ui("Crash sound", canvas).AddComponent<AudioSource>();
         gameUI.music = ui("Music", canvas).AddComponent<AudioSource>();
@@ -240,6 +239,8 @@ public static partial class Scenes {
         end.levelSelectButton = button("Win level select", end.gameObject);
         end.nextLevelButton = button("Next level", end.gameObject);
         end.adButton = button("Ad", end.gameObject);
+        // Nothing in the game assigns shouldShowAd, so the optional ad button stays hidden.
+        end.adButton.gameObject.SetActive(false);
         end.hat = ui("Hat", end.gameObject).AddComponent<Hat>();
         end.winningsText = text("Winnings", end.gameObject);
         gameUI.gameEndPanel = end;

@@ -18,9 +18,7 @@ public static partial class Scenes {
         mapTrain.stopped = false;
         mapTrain.userControl = false;
 
-        var canvas = ui("Canvas", null);
-        canvas.AddComponent<Canvas>();
-        canvas.AddComponent<GraphicRaycaster>();
+        var canvas = screenCanvas();
         canvas.AddComponent<TracksManager>();
         var select = canvas.AddComponent<LevelSelectUI>();
         var controller = canvas.AddComponent<WorldController>();
@@ -127,6 +125,7 @@ public static partial class Scenes {
         var enter = button("Enter", g);
         enter.gameObject.AddComponent<CanvasGroup>();
         var enterButton = enter.gameObject.AddComponent<LevelEnterButton>();
+        set(enter.GetComponent<Pop>(), "trigger", 2);
         enterButton.button = enter;
         enterButton.canvasGroup = enter.GetComponent<CanvasGroup>();
         set(b, "enterButton", enterButton);

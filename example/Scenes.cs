@@ -59,6 +59,14 @@ public static partial class Scenes {
         return g;
     }
 
+    /// <summary>A canvas with the GraphicRaycaster through which the event system finds its buttons.</summary>
+    static GameObject screenCanvas() {
+        var g = ui("Canvas", null);
+        g.AddComponent<Canvas>();
+        g.AddComponent<GraphicRaycaster>();
+        return g;
+    }
+
     static Text text(string name, GameObject parent, string value = "") {
         var t = ui(name, parent).AddComponent<Text>();
         t.text = value;

@@ -5,8 +5,7 @@ using UnityEngine.UI;
 public static partial class Scenes {
     static void settings() {
         cameraRig(new Vector3(0, 20, 0), 5, interactableLayer);
-        var canvas = ui("Canvas", null);
-        canvas.AddComponent<Canvas>();
+        var canvas = screenCanvas();
         var control = canvas.AddComponent<SettingsSceneControl>();
         set(control, "soundSetting", text("Sound setting", canvas));
         button("Sounds", canvas, control, "toggleSounds");

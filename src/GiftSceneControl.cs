@@ -79,7 +79,7 @@ public class GiftSceneControl : MonoBehaviour {
 
 	void unlockTrain() {
 		train.SetActive(true);
-		trainName.text = Data.data().localizedString(newTrain.title);
+		trainName.text = newTrain.title;
 		trainName.gameObject.SetActive(true);
 
 		float delay = 0f;

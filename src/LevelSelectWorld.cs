@@ -4,7 +4,6 @@ using UnityEngine.SceneManagement;
 using System.Collections;
 using System;
 
-
 public class LevelSelectWorld : MonoBehaviour, Interactable
 {
     public LevelSelectCube[] levelCubes;

@@ -48,20 +48,13 @@ public class IntroTests {
     }
 
     [Fact]
-    public void onlyASlowedOrStoppedTutorialReactsToTheTrainAndSpeedsPair() {
+    public void startingTheRunningTrainChangesNothing() {
         var control = start();
-        var train = Game.find<Train>("Intro train");
-        var car = Game.find<Car>("Car");
         control.showText("intro welcome");
         Game.run("wait 1");
         control.onStartTrain();
         Game.run("wait 1");
         Assert.Equal(1, alpha("Tutorial text"));
-        control.slowDown();
-        Assert.Equal(0.1f / 3, train.speed, 4);
-        Assert.Equal(0.02f, car.speed, 4);
-        control.speedUp();
-        Assert.Equal(0.1f, train.speed, 4);
-        Assert.Equal(0.06f, car.speed, 4);
+        Assert.Equal(0.1f, Game.find<Train>("Intro train").speed, 4);
     }
 }

@@ -43,6 +43,7 @@ public class LevelSelectTests {
         Assert.Equal("World 3-1", panel.selectedButton.LevelData.levelId);
         Game.run("click Hat 1", "wait 0.6");
         Assert.Equal("World 3-2", panel.selectedButton.LevelData.levelId);
+        Assert.Throws<System.ArgumentException>(() => Game.run("click Enter"));
         Game.run("click Hat 1", "wait 0.6", "click Enter", "wait 1.5");
         Assert.Equal("Level select", Game.scene);
         Assert.True(Object.FindObjectOfType<LevelSelectUI>().music.volume < 0.5f);
@@ -100,13 +101,14 @@ public class LevelSelectTests {
         launch();
         Assert.Equal("World 3", Data.data().completedWorldId);
         Assert.Equal(2, Preferences.ratingForWorld(3));
-        Game.run("wait 3");
+        Game.run("wait 1");
         Assert.True(active("World complete"));
         Assert.Equal(new[] { "Silver Meadow trophy" }, texts("World complete title"));
         var trophy = Object.FindObjectOfType<LevelSelectUI>().trophyScreen.GetComponentsInChildren<MeshRenderer>(true)[0];
         Assert.Equal("Silver", trophy.sharedMaterial.name);
         Assert.Equal("Trophy 3", trophy.GetComponent<MeshFilter>().sharedMesh.name);
-        Game.run("click Claim", "wait 0.1");
+        Assert.Throws<System.ArgumentException>(() => Game.run("click Claim"));
+        Game.run("wait 2", "click Claim", "wait 0.1");
         Assert.Equal("Gift", Game.scene);
     }
 

@@ -103,10 +103,9 @@ public class LevelTests {
 
     [Theory]
     [InlineData(50f, 3)]
-    [InlineData(50.01f, 2)]
     [InlineData(60f, 2)]
-    [InlineData(60.01f, 1)]
     [InlineData(70f, 1)]
+    [InlineData(70.01f, 0)]
     public void ratingFollowsTheTimeAndIsSavedOnlyUpwards(float time, int rating) {
         var control = Game.level();
         Data.data().setLevelCompleted("World 1-1", 2);

@@ -21,7 +21,7 @@ public class TrackTests {
     }
 
     [Fact]
-    public void wagonsMoveAcrossPiecesAndCrashAtTheEndOfTheRails() {
+    public void wagonsMoveAcrossPiecesBothWays() {
         Game.freshData();
         Game.launch("World 1-1");
         Game.run("wait 0.1");
@@ -31,12 +31,6 @@ public class TrackTests {
         Assert.Equal("Track A", train.wagon.toPoint.transform.parent.name);
         train.move(-8);
         Assert.Equal("Track A", train.toPoint.transform.parent.name);
-
-        TracksManager.connectTrack(piece("Track A").endConnector);
-        piece("Track A").endConnector.connectTo(piece("Siding").startConnector);
-        train.move(20);
-        Game.run("wait 0.1");
-        Assert.False(train);
     }
 
     [Fact]

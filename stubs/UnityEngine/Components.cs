@@ -14,8 +14,6 @@ namespace UnityEngine {
         public void SetFloat(string property, float value) => floats[property] = value;
     }
 
-    public class Shader : Object { }
-
     public class Mesh : Object {
         public Vector3[] vertices { get; set; } = new Vector3[0];
         public Vector3[] normals { get; set; } = new Vector3[0];
@@ -45,27 +43,23 @@ namespace UnityEngine {
                 if (instances == null) instances = shared.Select(m => m == null ? null : new Material(m) { name = m.name + " (Instance)" }).ToArray();
                 return (Material[])instances.Clone();
             }
-            set { instances = (Material[])value.Clone(); shared = (Material[])value.Clone(); }
         }
         public Material material { get => materials.FirstOrDefault(); set => sharedMaterials = new[] { value }; }
     }
 
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
     public class MeshFilter : Component {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get => sharedMesh; set => sharedMesh = value; }
     }
 
     public class Texture : Object {
         public int width { get; protected set; }
         public int height { get; protected set; }
     }
-    public enum TextureFormat { RGB24, ARGB32, RGBA32 }
+    public enum TextureFormat { RGBA32 }
 
     public class Texture2D : Texture {
         internal Color32[] pixels;
-        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, false) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) {
             this.width = width; this.height = height; pixels = new Color32[width * height];
         }
@@ -104,7 +98,6 @@ namespace UnityEngine {
 
     public class Camera : Behaviour {
         public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera") && c.enabled);
-        public bool orthographic { get; set; } = true;
         public float orthographicSize { get; set; } = 5f;
         public float aspect => (float)pixelWidth / pixelHeight;
         public int pixelWidth => Screen.width;
@@ -122,25 +115,21 @@ namespace UnityEngine {
         public Ray ScreenPointToRay(Vector3 p) => ViewportPointToRay(new Vector3(p.x / pixelWidth, p.y / pixelHeight, 0));
     }
 
-    public class AudioClip : Object {
-        public float length { get; set; } = 1f;
-    }
+    public class AudioClip : Object { }
 
     public class AudioSource : Behaviour {
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
-        public float time { get; set; }
+        public float time { get; }
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 
     public static class AudioListener {
         public static bool pause { get; set; }
-        public static float volume { get; set; } = 1f;
     }
 
     public class ParticleSystem : Component {
@@ -150,7 +139,6 @@ namespace UnityEngine {
         public void Emit(int count) { emitted += count; }
         public void Simulate(float t) { }
         public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
     }
 
     public struct AnimatorStateInfo { }
@@ -163,14 +151,11 @@ namespace UnityEngine {
 
     [Serializable]
     public struct Keyframe {
-        public float time, value, inTangent, outTangent;
-        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-        public Keyframe(float time, float value, float inTangent, float outTangent) {
-            this.time = time; this.value = value; this.inTangent = inTangent; this.outTangent = outTangent;
-        }
+        public float time, value;
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
-    /// <summary>Keys evaluated as Unity does: Hermite between keys, clamped outside them.</summary>
+    /// <summary>Keys with flat tangents: an S-shaped ease between each two keys, clamped outside them.</summary>
     [Serializable]
     public class AnimationCurve {
         public Keyframe[] keys;
@@ -178,10 +163,6 @@ namespace UnityEngine {
         public AnimationCurve(params Keyframe[] keys) { this.keys = (Keyframe[])keys.Clone(); }
         public int length => keys.Length;
         public static AnimationCurve EaseInOut(float t0, float v0, float t1, float v1) => new AnimationCurve(new Keyframe(t0, v0), new Keyframe(t1, v1));
-        public static AnimationCurve Linear(float t0, float v0, float t1, float v1) {
-            var s = (v1 - v0) / (t1 - t0);
-            return new AnimationCurve(new Keyframe(t0, v0, 0, s), new Keyframe(t1, v1, s, 0));
-        }
         public float Evaluate(float t) {
             if (keys.Length == 0) return 0;
             if (t <= keys[0].time) return keys[0].value;
@@ -189,10 +170,8 @@ namespace UnityEngine {
             int i = 0;
             while (keys[i + 1].time < t) i++;
             var a = keys[i]; var b = keys[i + 1];
-            float dt = b.time - a.time, s = (t - a.time) / dt;
-            float s2 = s * s, s3 = s2 * s;
-            return (2 * s3 - 3 * s2 + 1) * a.value + (s3 - 2 * s2 + s) * a.outTangent * dt
-                + (-2 * s3 + 3 * s2) * b.value + (s3 - s2) * b.inTangent * dt;
+            float s = (t - a.time) / (b.time - a.time);
+            return a.value + (b.value - a.value) * s * s * (3 - 2 * s);
         }
     }
 }

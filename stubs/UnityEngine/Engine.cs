@@ -12,7 +12,7 @@ namespace UnityEngine {
     /// </summary>
     public static class Engine {
         /// <summary>Game time a frame lasts, before timeScale.</summary>
-        public static float step = 1f / 60f;
+        const float step = 1f / 60f;
         /// <summary>The host's hook: the builder of a named scene, or null where it has none.</summary>
         public static Func<string, Action> sceneFor = name => null;
         public static int frameCount { get; private set; }
@@ -386,10 +386,7 @@ namespace UnityEngine {
 
     public class AsyncOperation : YieldInstruction {
         internal bool held;
-        public bool allowSceneActivation {
-            get => !held;
-            set { held = !value; }
-        }
+        public bool allowSceneActivation { set { held = !value; } }
         internal string scene;
     }
 }

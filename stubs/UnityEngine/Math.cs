@@ -6,21 +6,13 @@ namespace UnityEngine {
     public struct Vector2 {
         public float x, y;
         public Vector2(float x, float y) { this.x = x; this.y = y; }
-        public static Vector2 zero => new Vector2(0, 0);
-        public static Vector2 one => new Vector2(1, 1);
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public static Vector2 operator +(Vector2 a, Vector2 b) => new Vector2(a.x + b.x, a.y + b.y);
         public static Vector2 operator -(Vector2 a, Vector2 b) => new Vector2(a.x - b.x, a.y - b.y);
         public static Vector2 operator *(Vector2 a, float d) => new Vector2(a.x * d, a.y * d);
         public static Vector2 operator *(float d, Vector2 a) => new Vector2(a.x * d, a.y * d);
-        public static Vector2 operator /(Vector2 a, float d) => new Vector2(a.x / d, a.y / d);
-        public static bool operator ==(Vector2 a, Vector2 b) => (a - b).magnitude < 1e-5f;
-        public static bool operator !=(Vector2 a, Vector2 b) => !(a == b);
-        public override bool Equals(object o) => o is Vector2 v && v == this;
-        public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() << 2;
         public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
         public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
-        public static Vector2 Lerp(Vector2 a, Vector2 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public override string ToString() => $"({x:F1}, {y:F1})";
     }
 
@@ -32,15 +24,10 @@ namespace UnityEngine {
         public static Vector3 zero => new Vector3(0, 0, 0);
         public static Vector3 one => new Vector3(1, 1, 1);
         public static Vector3 up => new Vector3(0, 1, 0);
-        public static Vector3 down => new Vector3(0, -1, 0);
         public static Vector3 forward => new Vector3(0, 0, 1);
-        public static Vector3 back => new Vector3(0, 0, -1);
         public static Vector3 right => new Vector3(1, 0, 0);
         public static Vector3 left => new Vector3(-1, 0, 0);
-        public float this[int i] {
-            get => i == 0 ? x : i == 1 ? y : z;
-            set { if (i == 0) x = value; else if (i == 1) y = value; else z = value; }
-        }
+        public float this[int i] => i == 0 ? x : i == 1 ? y : z;
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => Normalize(this);
@@ -49,11 +36,8 @@ namespace UnityEngine {
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
-        public static float Angle(Vector3 from, Vector3 to) {
-            var d = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (d < 1e-15f) return 0;
-            return (float)(Math.Acos(Mathf.Clamp(Dot(from, to) / d, -1, 1)) * Mathf.Rad2Deg);
-        }
+        /// <summary>The angle in degrees, from the sine (the cross product's length) and the cosine (the dot product); 0 where either is zero.</summary>
+        public static float Angle(Vector3 from, Vector3 to) => (float)Math.Atan2(Cross(from, to).magnitude, Dot(from, to)) * Mathf.Rad2Deg;
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
         public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDelta) {
             var d = target - current; var m = d.magnitude;
@@ -74,10 +58,6 @@ namespace UnityEngine {
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator *(float d, Vector3 a) => new Vector3(a.x * d, a.y * d, a.z * d);
         public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-        public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
-        public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
-        public override bool Equals(object o) => o is Vector3 v && v == this;
-        public override int GetHashCode() => x.GetHashCode() ^ y.GetHashCode() << 2 ^ z.GetHashCode() >> 2;
         public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
@@ -125,7 +105,6 @@ namespace UnityEngine {
                 }
                 return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
             }
-            set { this = Euler(value); }
         }
 
         static float Wrap(float a) { a %= 360f; return a < 0 ? a + 360f : a; }
@@ -154,28 +133,22 @@ namespace UnityEngine {
         public static Color yellow => new Color(1, 0.92f, 0.016f);
         public static Color grey => new Color(0.5f, 0.5f, 0.5f);
         public static Color gray => grey;
-        public static Color clear => new Color(0, 0, 0, 0);
-        public static Color Lerp(Color x, Color y, float t) { t = Mathf.Clamp01(t); return new Color(x.r + (y.r - x.r) * t, x.g + (y.g - x.g) * t, x.b + (y.b - x.b) * t, x.a + (y.a - x.a) * t); }
-        public static Color operator *(Color c, float d) => new Color(c.r * d, c.g * d, c.b * d, c.a * d);
         public static bool operator ==(Color x, Color y) => x.r == y.r && x.g == y.g && x.b == y.b && x.a == y.a;
         public static bool operator !=(Color x, Color y) => !(x == y);
         public override bool Equals(object o) => o is Color c && c == this;
         public override int GetHashCode() => r.GetHashCode() ^ g.GetHashCode() ^ b.GetHashCode() ^ a.GetHashCode();
-        public static implicit operator Color(Color32 c) => new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
     }
 
     [Serializable]
     public struct Color32 {
         public byte r, g, b, a;
         public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public static implicit operator Color32(Color c) => new Color32((byte)Mathf.RoundToInt(Mathf.Clamp01(c.r) * 255), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.g) * 255), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.b) * 255), (byte)Mathf.RoundToInt(Mathf.Clamp01(c.a) * 255));
     }
 
     public struct Matrix4x4 {
         float[] m; // row-major 4x4
         float[] M => m ?? (m = new float[] { 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1, 0, 0, 0, 0, 1 });
         public float this[int row, int col] { get => M[row * 4 + col]; set => M[row * 4 + col] = value; }
-        public static Matrix4x4 identity => new Matrix4x4();
         public static Matrix4x4 TRS(Vector3 t, Quaternion r, Vector3 s) {
             var x = r * new Vector3(s.x, 0, 0); var y = r * new Vector3(0, s.y, 0); var z = r * new Vector3(0, 0, s.z);
             var res = new Matrix4x4();
@@ -192,10 +165,6 @@ namespace UnityEngine {
             }
             return r;
         }
-        public Vector3 MultiplyPoint(Vector3 p) => new Vector3(
-            this[0, 0] * p.x + this[0, 1] * p.y + this[0, 2] * p.z + this[0, 3],
-            this[1, 0] * p.x + this[1, 1] * p.y + this[1, 2] * p.z + this[1, 3],
-            this[2, 0] * p.x + this[2, 1] * p.y + this[2, 2] * p.z + this[2, 3]);
     }
 
     public struct Ray {
@@ -205,13 +174,12 @@ namespace UnityEngine {
     }
 
     public struct Plane {
-        Vector3 normal; float distance;
-        public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; distance = -Vector3.Dot(normal, inPoint); }
+        readonly Vector3 normal, point;
+        public Plane(Vector3 inNormal, Vector3 inPoint) { normal = inNormal.normalized; point = inPoint; }
+        /// <summary>How far along the ray it meets the plane (negative behind its origin, 0 if it runs along it); true if in front.</summary>
         public bool Raycast(Ray ray, out float enter) {
-            float vdot = Vector3.Dot(ray.direction, normal);
-            float ndot = -Vector3.Dot(ray.origin, normal) - distance;
-            if (Math.Abs(vdot) < 1e-6f) { enter = 0; return false; }
-            enter = ndot / vdot;
+            float approach = Vector3.Dot(ray.direction, normal);
+            enter = approach == 0 ? 0 : Vector3.Dot(point - ray.origin, normal) / approach;
             return enter > 0;
         }
     }
@@ -226,27 +194,25 @@ namespace UnityEngine {
         public static float Cos(float f) => (float)Math.Cos(f);
         public static float Abs(float f) => Math.Abs(f);
         public static int Abs(int f) => Math.Abs(f);
-        public static float Log(float f) => (float)Math.Log(f);
         public static float Log10(float f) => (float)Math.Log10(f);
-        public static float Log(float f, float b) => (float)Math.Log(f, b);
         public static float Max(float a, float b) => a > b ? a : b;
         public static int Max(int a, int b) => a > b ? a : b;
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
-        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
         public static int RoundToInt(float f) => (int)Math.Round(f, MidpointRounding.ToEven);
-        public static float MoveTowards(float current, float target, float maxDelta) => Math.Abs(target - current) <= maxDelta ? target : current + Math.Sign(target - current) * maxDelta;
+        /// <summary>
+        /// One frame of a critically damped spring toward the target, solved exactly: the offset
+        /// decays as (offset + (velocity + rate·offset)·t)·e^(-rate·t), with rate 2/smoothTime. A step
+        /// that would pass the target stops on it.
+        /// </summary>
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) {
-            smoothTime = Math.Max(0.0001f, smoothTime);
-            float omega = 2f / smoothTime, x = omega * Time.deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
-            float temp = (currentVelocity + omega * change) * Time.deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (target - current > 0 == output > target) { output = target; currentVelocity = (output - target) / Math.Max(Time.deltaTime, 1e-6f); }
-            return output;
+            double rate = 2 / Math.Max(smoothTime, 1e-4f), t = Time.deltaTime, decay = Math.Exp(-rate * t);
+            double offset = current - target, drive = currentVelocity + rate * offset;
+            double next = (offset + drive * t) * decay;
+            if (next * offset < 0) { currentVelocity = 0; return target; }
+            currentVelocity = (float)((currentVelocity - rate * drive * t) * decay);
+            return target + (float)next;
         }
     }
 }

@@ -90,7 +90,6 @@ namespace UnityEngine {
         public Component GetComponent(Type type) => components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         public T[] GetComponents<T>() => components.Where(c => !c.destroyed && c is T).Cast<T>().ToArray();
         public T GetComponentInChildren<T>() => transform.GetComponentInChildren<T>();
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => transform.GetComponentsInChildren<T>(includeInactive);
 
         public static GameObject Find(string name) => Engine.findObjects(typeof(GameObject)).Cast<GameObject>().FirstOrDefault(g => g.name == name);
         public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.findObjects(typeof(GameObject)).Cast<GameObject>().Where(g => g.tag == tag).ToArray();
@@ -101,10 +100,8 @@ namespace UnityEngine {
         public GameObject gameObject => gameObjectValue;
         public Transform transform => gameObjectValue.transform;
         public override string name { get => gameObjectValue.name; set => gameObjectValue.name = value; }
-        public string tag { get => gameObjectValue.tag; set => gameObjectValue.tag = value; }
         public bool CompareTag(string t) => gameObjectValue.tag == t;
         public T GetComponent<T>() => gameObjectValue.GetComponent<T>();
-        public Component GetComponent(Type type) => gameObjectValue.GetComponent(type);
         public T[] GetComponents<T>() => gameObjectValue.GetComponents<T>();
         public T GetComponentInChildren<T>() {
             foreach (var t in transform.selfAndDescendants(false)) {
@@ -139,7 +136,7 @@ namespace UnityEngine {
 
         public Coroutine StartCoroutine(System.Collections.IEnumerator routine) {
             if (!gameObject.activeInHierarchy) {
-                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+                Debug.LogError("StartCoroutine on '" + name + "': its object is inactive, so nothing runs.");
                 return null;
             }
             var c = new Coroutine(this, routine);

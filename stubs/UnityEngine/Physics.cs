@@ -5,8 +5,8 @@ using System.Collections.Generic;
 using System.Linq;
 
 namespace UnityEngine {
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotation = 112, FreezeAll = 126 }
+    public enum QueryTriggerInteraction { Ignore, Collide }
+    [Flags] public enum RigidbodyConstraints { FreezePositionZ = 8, FreezeAll = 126 }
 
     public class Collider : Component {
         public bool enabled { get; set; } = true;
@@ -15,12 +15,11 @@ namespace UnityEngine {
     }
 
     public class BoxCollider : Collider {
-        public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
         internal override bool box(out Vector3 min, out Vector3 max) {
             min = new Vector3(float.MaxValue, float.MaxValue, float.MaxValue); max = -min;
             for (int i = 0; i < 8; i++) {
-                var corner = center + Vector3.Scale(size, new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
+                var corner = Vector3.Scale(size, new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f));
                 var w = transform.TransformPoint(corner);
                 min = new Vector3(Math.Min(min.x, w.x), Math.Min(min.y, w.y), Math.Min(min.z, w.z));
                 max = new Vector3(Math.Max(max.x, w.x), Math.Max(max.y, w.y), Math.Max(max.z, w.z));
@@ -31,21 +30,18 @@ namespace UnityEngine {
 
     public class Rigidbody : Component {
         public float mass { get; set; } = 1f;
-        public Vector3 velocity { get; set; }
+        public Vector3 velocity { get; }
         public RigidbodyConstraints constraints { get; set; }
         public Vector3 force { get; private set; }
         public void AddForce(Vector3 f) { force += f; }
     }
 
-    public class ConstantForce : Behaviour {
-        public Vector3 force { get; set; }
-    }
+    public class ConstantForce : Behaviour { }
 
     public struct RaycastHit {
         public Collider collider { get; internal set; }
         public Vector3 point { get; internal set; }
         public float distance { get; internal set; }
-        public Transform transform => collider?.transform;
     }
 
     public static class Physics {

@@ -14,7 +14,7 @@ namespace UnityEngine {
         public static float time { get; private set; }
         public static float unscaledTime { get; private set; }
         public static float timeSinceLevelLoad => time - levelStart;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float fixedDeltaTime { get; } = 0.02f;
         static float levelStart;
         internal static void advance(float step) {
             unscaledDeltaTime = step; unscaledTime += step;
@@ -55,12 +55,9 @@ namespace UnityEngine {
         public static void DeleteKey(string key) { store.Remove(key); Save(); }
         public static void DeleteAll() { store.Clear(); Save(); }
         public static void SetInt(string key, int value) => set(key, value);
-        public static void SetFloat(string key, float value) => set(key, (double)value);
         public static void SetString(string key, string value) => set(key, value ?? "");
         public static int GetInt(string key, int defaultValue = 0) =>
             store.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out var i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0) =>
-            store.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.Number ? (float)v.GetDouble() : defaultValue;
         public static string GetString(string key, string defaultValue = "") =>
             store.TryGetValue(key, out var v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
     }
@@ -79,7 +76,7 @@ namespace UnityEngine {
         }
     }
 
-    public enum SystemLanguage { Chinese, Danish, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish, ChineseSimplified, ChineseTraditional, Unknown }
+    public enum SystemLanguage { Chinese, Danish, English, French, German, Italian, Japanese, Korean, Portuguese, Russian, Spanish, ChineseSimplified, ChineseTraditional }
 
     public static class Application {
         /// <summary>The folder named by GAME_DATA_PATH, or one under the user's home.</summary>
@@ -111,12 +108,12 @@ namespace UnityEngine {
         public static void SetResolution(int w, int h, bool fullscreen) { width = w; height = h; }
     }
 
-    public enum ShadowResolution { Low, Medium, High, VeryHigh }
+    public enum ShadowResolution { Low, High }
 
     public static class QualitySettings {
         public static int antiAliasing { get; set; } = 2;
         public static float shadowDistance { get; set; } = 40f;
-        public static ShadowResolution shadowResolution { get; set; } = ShadowResolution.Medium;
+        public static ShadowResolution shadowResolution { get; set; } = ShadowResolution.High;
     }
 
     public static class SleepTimeout { public const int NeverSleep = -1; }
@@ -193,8 +190,6 @@ namespace UnityEngine.SceneManagement {
 }
 
 namespace UnityEngine.Profiling {
-    public static class Profiler {
-        public static void BeginSample(string name) { }
-        public static void EndSample() { }
-    }
+    /// <summary>Only so that the namespace that TutorialController names exists: nothing calls it.</summary>
+    public static class Profiler { }
 }

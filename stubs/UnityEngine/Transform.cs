@@ -5,7 +5,7 @@ using System.Linq;
 namespace UnityEngine {
     public enum Space { World, Self }
 
-    public class Transform : Component, IEnumerable<Transform> {
+    public class Transform : Component {
         internal Transform parentValue;
         internal readonly List<Transform> children = new List<Transform>();
         public Vector3 localPosition { get; set; }
@@ -16,8 +16,6 @@ namespace UnityEngine {
         public Transform root => parentValue == null ? this : parentValue.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
-        public IEnumerator<Transform> GetEnumerator() => children.ToList().GetEnumerator();
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         public void SetParent(Transform p) => SetParent(p, true);
         public void SetParent(Transform p, bool worldPositionStays) {
@@ -75,22 +73,13 @@ namespace UnityEngine {
             }
         }
 
-        public void Translate(Vector3 v) => Translate(v, Space.Self);
         public void Translate(Vector3 v, Space space) {
             position += space == Space.Self ? rotation * v : v;
         }
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
         public void Translate(float x, float y, float z, Space space) => Translate(new Vector3(x, y, z), space);
 
-        public void Rotate(Vector3 euler) => Rotate(euler, Space.Self);
-        public void Rotate(Vector3 euler, Space space) {
-            var q = Quaternion.Euler(euler);
-            if (space == Space.Self) localRotation = localRotation * q;
-            else rotation = q * rotation;
-        }
-        public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z), Space.Self);
-        public void Rotate(float x, float y, float z, Space space) => Rotate(new Vector3(x, y, z), space);
-        public void Rotate(Vector3 axis, float angle) => localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
+        /// <summary>Turns by Euler angles about the object's own axes.</summary>
+        public void Rotate(float x, float y, float z) => localRotation = localRotation * Quaternion.Euler(x, y, z);
 
         public Transform Find(string path) {
             var t = this;

@@ -7,7 +7,6 @@ using System.Reflection;
 
 namespace UnityEngine.Events {
     public delegate void UnityAction();
-    public delegate void UnityAction<T0>(T0 arg0);
 
     /// <summary>
     /// Listeners added at run time, and persistent ones (a target and a method name) as a scene
@@ -46,15 +45,10 @@ namespace UnityEngine.Events {
         }
     }
 
+    /// <summary>An event with an argument: only a scene file's listeners are added to it.</summary>
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase {
-        readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
-        public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveAllListeners() => listeners.Clear();
-        public void Invoke(T0 arg) {
-            invokePersistent(new object[] { arg });
-            foreach (var l in listeners.ToList()) l?.Invoke(arg);
-        }
+        public void Invoke(T0 arg) => invokePersistent(new object[] { arg });
     }
 }
 
@@ -65,15 +59,14 @@ namespace UnityEngine {
     }
 
     public class Canvas : Behaviour {
-        public float scaleFactor { get; set; } = 1f;
+        public float scaleFactor { get; } = 1f;
     }
 
     public class CanvasGroup : Behaviour {
         public float alpha { get; set; } = 1f;
-        public bool interactable { get; set; } = true;
     }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { MiddleCenter }
 }
 
 namespace UnityEngine.UI {
@@ -86,8 +79,6 @@ namespace UnityEngine.UI {
         public CanvasRenderer canvasRenderer => renderer ?? (renderer = new CanvasRenderer());
         /// <summary>Sets the alpha at once: nothing is drawn in between.</summary>
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) => canvasRenderer.SetAlpha(alpha);
-        public Material material { get; set; }
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
     public class MaskableGraphic : Graphic { }
@@ -108,7 +99,6 @@ namespace UnityEngine.UI {
 
     public class Selectable : MonoBehaviour {
         public bool interactable { get; set; } = true;
-        public Image image => GetComponent<Image>();
     }
 
     public class Button : Selectable {
@@ -124,12 +114,10 @@ namespace UnityEngine.EventSystems {
         public PointerEventData(EventSystem eventSystem) { }
         public Vector2 position { get; set; }
     }
-    public struct RaycastResult {
-        public GameObject gameObject;
-    }
+    public struct RaycastResult { }
     public class EventSystem : MonoBehaviour {
         static EventSystem currentValue;
-        public static EventSystem current { get => currentValue ? currentValue : (currentValue = Object.FindObjectOfType<EventSystem>()); set => currentValue = value; }
+        public static EventSystem current => currentValue ? currentValue : (currentValue = Object.FindObjectOfType<EventSystem>());
         void OnEnable() { currentValue = this; }
         /// <summary>No UI is drawn, so a ray finds none of it.</summary>
         public void RaycastAll(PointerEventData data, List<RaycastResult> results) { results.Clear(); }
