@@ -31,7 +31,7 @@ namespace UnityEngine {
         public float magnitude => (float)Math.Sqrt(x * x + y * y + z * z);
         public float sqrMagnitude => x * x + y * y + z * z;
         public Vector3 normalized => Normalize(this);
-        public static Vector3 Normalize(Vector3 v) { var m = v.magnitude; return m > 1e-5f ? v / m : zero; }
+        public static Vector3 Normalize(Vector3 v) { var m = v.magnitude; return m == 0 ? zero : v / m; }
         public static float Dot(Vector3 a, Vector3 b) => a.x * b.x + a.y * b.y + a.z * b.z;
         public static Vector3 Cross(Vector3 a, Vector3 b) => new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         public static float Distance(Vector3 a, Vector3 b) => (a - b).magnitude;
@@ -207,7 +207,8 @@ namespace UnityEngine {
         /// that would pass the target stops on it.
         /// </summary>
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime) {
-            double rate = 2 / Math.Max(smoothTime, 1e-4f), t = Time.deltaTime, decay = Math.Exp(-rate * t);
+            if (smoothTime <= 0) { currentVelocity = 0; return target; }
+            double rate = 2 / smoothTime, t = Time.deltaTime, decay = Math.Exp(-rate * t);
             double offset = current - target, drive = currentVelocity + rate * offset;
             double next = (offset + drive * t) * decay;
             if (next * offset < 0) { currentVelocity = 0; return target; }
