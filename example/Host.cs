@@ -55,7 +55,7 @@ public static class Host {
         var named = buttons.Where(b => b.name == target).ToList();
         if (named.Count == 0 && last > 0 && int.TryParse(target.Substring(last + 1), out var n) && n > 0)
             named = buttons.Where(b => b.name == target.Substring(0, last)).Skip(n - 1).ToList();
-        var button = named.FirstOrDefault() ?? throw new ArgumentException("no active, interactable button named " + target);
+        var button = named.FirstOrDefault() ?? throw new ArgumentException("no button that a player could click named " + target);
         try { button.onClick.Invoke(); }
         catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
         Engine.Frame();
