@@ -47,7 +47,7 @@ public static class Host {
     /// <summary>
     /// What the event system does for a click on a button that a player could hit: active, enabled,
     /// interactable, its canvas's GraphicRaycaster enabled and not scaled to nothing. Clicks the
-    /// first named NAME, or with "NAME N" the Nth of them; an exception from its listeners is logged.
+    /// first named NAME, or with "NAME N" the Nth of them.
     /// </summary>
     public static void click(string target) {
         var buttons = Object.FindObjectsOfType<Button>().Where(b => b.isActiveAndEnabled && b.interactable && hittable(b)).ToList();
@@ -56,8 +56,7 @@ public static class Host {
         if (named.Count == 0 && last > 0 && int.TryParse(target.Substring(last + 1), out var n) && n > 0)
             named = buttons.Where(b => b.name == target.Substring(0, last)).Skip(n - 1).ToList();
         var button = named.FirstOrDefault() ?? throw new ArgumentException("no button that a player could click named " + target);
-        try { button.onClick.Invoke(); }
-        catch (Exception e) { Debug.LogError(e.GetType().Name + ": " + e.Message + "\n" + e.StackTrace); }
+        button.onClick.Invoke();
         Engine.Frame();
     }
 

@@ -10,7 +10,8 @@ namespace UnityEngine.Events {
 
     /// <summary>
     /// Listeners added at run time, and persistent ones (a target and a method name) as a scene
-    /// file holds them; Instantiate copies only the persistent ones, pointed at the clones.
+    /// file holds them; Instantiate copies only the persistent ones, pointed at the clones. An
+    /// exception from a listener is logged and the others still run.
     /// </summary>
     [Serializable]
     public abstract class UnityEventBase {
@@ -41,7 +42,8 @@ namespace UnityEngine.Events {
         public void RemoveAllListeners() => listeners.Clear();
         public void Invoke() {
             invokePersistent(new object[0]);
-            foreach (var l in listeners.ToList()) l?.Invoke();
+            foreach (var l in listeners.ToList())
+                try { l?.Invoke(); } catch (Exception e) { Engine.logException(e); }
         }
     }
 
