@@ -11,7 +11,7 @@ public class Bobbing: MonoBehaviour {
 	float bobDir;
 
 	void Start() {
-		zOnTap = transform.localEulerAngles.x;
+		zOnTap = transform.localEulerAngles.z;
 	}
 
 	public void SetDir(float bobDir) {

@@ -27,9 +27,8 @@ public class CarLookout: MonoBehaviour {
 		Car car = other.gameObject.GetComponent<Car>();
 		if(car != null && objectsInside.Contains(car)) {
 			objectsInside.Remove(car);
-			// The stop is lifted only when the last car leaves, and it is removed under that last
-			// car's name.
-			if(objectsInside.Count == 0) {
+			// Each car's stop is lifted once no car of its name is left inside.
+			if(!objectsInside.Exists(c => c.name == car.name)) {
 				var ourCar = transform.parent.GetComponent<Car>();
 				ourCar.stops.Remove(car.name);
 				ourCar.stopsUpdated();

@@ -60,9 +60,9 @@ public class Clock : MonoBehaviour
                 meshFilter.sharedMesh = null;
                 return;
             }
-            // The arrays are only reallocated when components changed; otherwise they are
-            // overwritten in place.
-            generateMesh(isComponentCountDirty);
+            // The arrays are reallocated when components changed or no longer fit, as after a change
+            // made while the range was empty; otherwise they are overwritten in place.
+            generateMesh(isComponentCountDirty || vertices.Length != 2 + components * 2);
             updateMesh();
         }
     }

@@ -64,7 +64,7 @@ public class DepotController: MonoBehaviour {
 	void selectInitial() {
 		if(selectedTrain == null) {
 			var index = Preferences.skin;
-			index = Utils.clamp(index, 0, tracks.Length);
+			index = Utils.clamp(index, 0, tracks.Length - 1);
 			var track = tracks[index];
 			// A saved skin whose train is locked is not selected.
 			if(track.unlocked) {
@@ -78,8 +78,9 @@ public class DepotController: MonoBehaviour {
 			var track = tracks[i];
 			var train = track.train;
 			var selected = train == selectedTrain;
-			// Every train is updated; the one already selected only replays its horn.
-			train.setSelected(selected, true);
+			// Every train is updated; the one already selected replays its horn only with
+			// playHornAlways.
+			train.setSelected(selected, playHornAlways);
 			if(selected) {
 				Preferences.skin = i;
 				trainInfo.setData(train.title, train.country, train.year, train.countryFlag);

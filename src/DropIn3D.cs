@@ -45,11 +45,11 @@ public class DropIn3D : MonoBehaviour {
 
     private void Awake() {
         transform = GetComponent<Transform>();
+        // Taken here, before an OnEnable trigger moves the element.
+        startPosition = transform.position;
     }
 
     private void Start() {
-        startPosition = transform.position;
-
         if (trigger == Trigger.Start) {
             perform(delay);
         }

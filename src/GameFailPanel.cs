@@ -21,7 +21,7 @@ public class GameFailPanel : MonoBehaviour {
     private RawImage snapshot;
 
     /// <summary>
-    /// Set nowhere in this class, so shareCrash's early return never triggers here.
+    /// Set while the recorder saves the GIF, so a second share waits for that save.
     /// </summary>
     private bool isProcessingGif = false;
     private float? progress;
@@ -89,6 +89,7 @@ public class GameFailPanel : MonoBehaviour {
             share();
         } else {
             processingPanel.SetActive(true);
+            isProcessingGif = true;
             recoder.Save("replay");
         }
     }
@@ -142,6 +143,7 @@ public class GameFailPanel : MonoBehaviour {
     private void onFileSaved(int workerId, string filepath) {
         // Clearing progress hides the processing panel on the next Update.
         progress = null;
+        isProcessingGif = false;
         readyToShare = true;
     }
 

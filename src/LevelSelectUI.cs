@@ -270,6 +270,8 @@ public class LevelSelectUI : MonoBehaviour
         if (currentWorld != null)
         {
             exitWorld();
+            // exitWorld clears the saved selection, so the new world is saved again.
+            Preferences.selectedWorld = world.name;
         }
 
         worldButton.gameObject.SetActive(true);

@@ -73,9 +73,8 @@ public class LevelsPanel : MonoBehaviour {
             string fromLevelId = path.levelFrom == 0 ? null : world.levelCubes[path.levelFrom - 1].name;
             string toLevelId = path.levelTo == 0 ? null : world.levelCubes[path.levelTo - 1].name;
 
-            // A null justCompletedLevel also matches a path whose levelFrom is 0, so that path
-            // counts as waiting too.
-            bool isWaitingToBeCompleted = fromLevelId == justCompletedLevelId;
+            // A path whose levelFrom is 0 has no level to complete, so it never waits.
+            bool isWaitingToBeCompleted = fromLevelId != null && fromLevelId == justCompletedLevelId;
             if (isWaitingToBeCompleted) {
                 showsLevelCompleteAnimation = true;
                 // Cleared so the completion animation plays only on the first Setup after the win.

@@ -28,8 +28,12 @@ public class Move : MonoBehaviour {
 
     private Vector3[] corners = new Vector3[4];
 
-    void Start() {
+    // Taken in Awake, so that an OnEnable trigger, which runs before Start, can already move it.
+    void Awake() {
         rectTransform = GetComponent<RectTransform>();
+    }
+
+    void Start() {
         if (trigger == Trigger.Start) {
             perform(delay, false);
         }

@@ -23,7 +23,7 @@ public class MusicPlayer : MonoBehaviour {
         float initialVolume = source.volume;
         // Steps down linearly to zero over 60 frames, whatever the frame rate.
         for (int i = 0; i < 60; ++i) {
-            source.volume = initialVolume / 60 * (60 - i);
+            source.volume = initialVolume / 60 * (59 - i);
             yield return new WaitForEndOfFrame();
         }
     }

@@ -41,15 +41,17 @@ public class Pop : MonoBehaviour {
 	UnityEvent onPop;
 
 	/// <summary>
-	/// Base scale is captured here, so it must run before any pop that relies on the authored
-	/// scale.
+	/// Base scale is captured here, before OnEnable, so that every pop scales the authored scale.
 	/// </summary>
-	void Start() {
+	void Awake() {
 		if (useInitialScale) {
 			initialScale = transform.localScale;
 		} else {
 			initialScale = Vector3.one;
 		}
+	}
+
+	void Start() {
 		currentCurve = curve;
 
 		// Start fires only once, while OnEnable fires on every activation, so OnEnable pops repeat

@@ -301,8 +301,6 @@ public class Train : Wagon
     {
         if (other.gameObject.CompareTag(atStationCubeTag)) {
             stationAt = null;
-        } else {
-            base.OnTriggerEnter(other);
         }
     }
 }

@@ -275,7 +275,7 @@ public class Wagon : MonoBehaviour {
     }
     public virtual void OnTriggerEnter(Collider other) {
         var layer = other.gameObject.layer;
-        if ((layer & interactableLayer) > 0) {
+        if (layer == interactableLayer) {
             return;
         }
 
@@ -379,7 +379,8 @@ public class Wagon : MonoBehaviour {
                 brakeParticle.gameObject.SetActive(true);
             } else {
                 Dispatch.after(this, 0.5f, () => {
-                    brakeParticle.gameObject.SetActive(false);
+                    // Brakes applied again within the half second keep their particles.
+                    if (brakeParticlesEnabled == false) brakeParticle.gameObject.SetActive(false);
                 });
             }
             brakeParticle.enableEmission = enabled;

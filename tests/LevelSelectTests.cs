@@ -68,6 +68,21 @@ public class LevelSelectTests {
     }
 
     [Fact]
+    public void aPathFromNoLevelIsDrawnBeforeAnyLevelIsCompleted() {
+        Game.freshData();
+        launch();
+        var world = Game.find<LevelSelectWorld>("World 3");
+        var path = new GameObject("Path in").AddComponent<LevelSelectPath>();
+        path.transform.SetParent(world.transform, false);
+        path.levelTo = 1;
+        path.points = new[] { new GameObject("Point in").AddComponent<LevelSelectPathPoint>() };
+        world.paths = world.paths.Append(path).ToArray();
+        Game.run("tap World 3", "wait 1");
+        Assert.Equal(1, Object.FindObjectsOfType<FloatingUI>().Count(f => f.attachedTo.GetComponent<LevelSelectPathPoint>()));
+        Assert.Equal("World 3-1", Object.FindObjectOfType<LevelsPanel>().selectedButton.LevelData.levelId);
+    }
+
+    [Fact]
     public void aLockedWorldOffersItsUnlockAndTheCoinsBuyIt() {
         Game.freshData();
         Engine.Reset();

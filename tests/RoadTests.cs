@@ -22,6 +22,26 @@ public class RoadTests {
     }
 
     [Fact]
+    public void aCarDrivesOnOnlyOnceEveryCarInItsLookoutHasLeft() {
+        Game.level();
+        Game.run("wait 7.3");
+        // Car 3, held where it is, stands in for a second car that crosses with Car 2.
+        var car3 = car("Car 3");
+        var home = car3.transform.position;
+        car3.enabled = false;
+        car3.stopped = false;
+        car3.transform.position = new Vector3(-18, 0, -18.5f);
+        Game.run("wait 0.1");
+        Assert.Contains("Car 2", car("Car 1").stops);
+        Assert.Contains("Car 3", car("Car 1").stops);
+        Game.run("wait 1.2");
+        car3.transform.position = home;
+        Game.run("wait 0.1");
+        Assert.Empty(car("Car 1").stops);
+        Assert.False(car("Car 1").stopped);
+    }
+
+    [Fact]
     public void aCarWaitsAtTheCrossingUntilItsLookoutsAreEmpty() {
         Game.level();
         Game.run("wait 5.8");
