@@ -20,13 +20,11 @@ public class Shake : MonoBehaviour {
 
 	void Awake() {
 		transform = GetComponent<Transform>();
+		// Captured here, so a shake that starts from OnEnable before Start uses the resting position.
+		startPosition = transform.localPosition;
 	}
 
 	void Start() {
-		// Captured in Start, so a shake that starts from OnEnable before Start uses an uncaptured
-		// position.
-		startPosition = transform.localPosition;
-
 		if (trigger == Trigger.Start) {
 			perform(delay);
 		}

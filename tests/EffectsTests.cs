@@ -29,7 +29,7 @@ public class EffectsTests {
     }
 
     [Fact]
-    public void popsMovesAndDropsOnFirstEnableEndAtTheirAuthoredPlace() {
+    public void popsMovesDropsAndShakesOnFirstEnableEndAtTheirAuthoredPlace() {
         var pop = effect<Pop>("Popper");
         pop.transform.localScale = new Vector3(2, 2, 2);
         set(pop, "trigger", 2);
@@ -57,6 +57,13 @@ public class EffectsTests {
         Game.run("wait 1");
         Assert.Equal(5, drop.transform.position.x);
         Assert.InRange(drop.transform.position.y, 0f, 1f);
+
+        var shake = effect<Shake>("Shaker");
+        shake.transform.localPosition = new Vector3(5, 0, 0);
+        set(shake, "trigger", 2);
+        shake.gameObject.SetActive(true);
+        Game.run("wait 1");
+        Assert.Equal(new Vector3(5, 0, 0), shake.transform.localPosition);
     }
 
     [Fact]
