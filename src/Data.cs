@@ -237,13 +237,13 @@ public class Data : MonoBehaviour {
 	}
 
     public bool worldIsCompleted(string world) {
-        string v = world + " completion";
-        if (!PlayerPrefs.HasKey(v))
+        string key = world + " completion";
+        if (!PlayerPrefs.HasKey(key))
         {
             return false;
         }
 
-        var completedStamp = PlayerPrefs.GetString(v);
+        var completedStamp = PlayerPrefs.GetString(key);
         return completedStamp == hashedString(world + " completed!");
     }
 	public void setWorldCompleted(string world) {

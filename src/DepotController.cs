@@ -19,8 +19,8 @@ public class DepotController: MonoBehaviour {
 	void Start () {
         // An Android-only call into the current activity.
         var ac = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-        var actitivy = ac.GetStatic<AndroidJavaObject>("currentActivity");
-        actitivy.Call("unityShowAd", "open_depot");
+        var activity = ac.GetStatic<AndroidJavaObject>("currentActivity");
+        activity.Call("unityShowAd", "open_depot");
 
         // Tracks are connected before the trains are placed.
         gameObject.AddComponent<TracksManager>().connectAllTracks();

@@ -26,7 +26,7 @@ public class GameFailPanel : MonoBehaviour {
     private bool isProcessingGif = false;
     private float? progress;
     private Fade fade;
-    private Moments.Recorder recoder;
+    private Moments.Recorder recorder;
 
     private void Start() {
         fade = GetComponent<Fade>();
@@ -39,12 +39,12 @@ public class GameFailPanel : MonoBehaviour {
         // this run.
         System.IO.File.Delete(Application.persistentDataPath + "/replay.gif");
 
-        recoder = Camera.main.GetComponent<Moments.Recorder>();
+        recorder = Camera.main.GetComponent<Moments.Recorder>();
         // Recorder events may fire off the main thread, so the handlers only set fields and Update
         // acts on them.
-        recoder.OnFileSaved += onFileSaved;
-        recoder.OnFileSaveProgress += onFileSaveProgress;
-        recoder.OnPreProcessingDone += onPreProcessingDone;
+        recorder.OnFileSaved += onFileSaved;
+        recorder.OnFileSaveProgress += onFileSaveProgress;
+        recorder.OnPreProcessingDone += onPreProcessingDone;
     }
 
     public void setSnapshot(RenderTexture texture) {
@@ -90,7 +90,7 @@ public class GameFailPanel : MonoBehaviour {
         } else {
             processingPanel.SetActive(true);
             isProcessingGif = true;
-            recoder.Save("replay");
+            recorder.Save("replay");
         }
     }
 

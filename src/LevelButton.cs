@@ -43,7 +43,7 @@ public class LevelButton : MonoBehaviour {
 	/// Nothing shown here sets this, so the hard-mode button stays hidden unless it is assigned
 	/// elsewhere.
 	/// </summary>
-	bool hardMoreAvailable;
+	bool hardModeAvailable;
 
 	void Awake() {
 		hatButton.gameObject.SetActive(false);
@@ -74,7 +74,7 @@ public class LevelButton : MonoBehaviour {
 			// until deselected.
 			hatButton.enabled = false;
 			hatImage.raycastTarget = false;
-			if (hardMoreAvailable) {
+			if (hardModeAvailable) {
 				hardModeButton.SetActive(true);
 			}
 
@@ -84,7 +84,7 @@ public class LevelButton : MonoBehaviour {
 			enterButton.animateOut();
 			hatButton.enabled = true;
 			hatImage.raycastTarget = true;
-			if (hardMoreAvailable) {
+			if (hardModeAvailable) {
 				hardModeButton.GetComponent<Pop>().perform(0f, true);
 			}
 

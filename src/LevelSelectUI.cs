@@ -225,10 +225,10 @@ public class LevelSelectUI : MonoBehaviour
         {
             int worldId = int.Parse(world.name.Last().ToString());
 
-            int ratingFromParfs = Preferences.ratingForWorld(worldId);
+            int ratingFromPrefs = Preferences.ratingForWorld(worldId);
             int rating = this.worldController.ratingForWorld(worldId, d);
 
-            if (rating > 1 && rating > ratingFromParfs)
+            if (rating > 1 && rating > ratingFromPrefs)
             {
                 worldIdOut = worldId;
                 ratingOut = rating;

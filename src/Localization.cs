@@ -55,9 +55,9 @@ class LocalizationParser {
             Debug.Log("Error on line " + n + ": Missing second string end");
             return null;
         }
-        string first_ = line.Substring(1, first - 1);
-        string second_ = line.Substring(second, third - second);
-        return new Pair { key = first_, value = second_ };
+        string key = line.Substring(1, first - 1);
+        string value = line.Substring(second, third - second);
+        return new Pair { key = key, value = value };
     }
 
     static Pair[] parseLines(string[] lines) {

@@ -156,8 +156,8 @@ public class Station : MonoBehaviour {
 
 			person.MoveTo(trainPosition, true);
 
-			float stealVolume = Random.Range(0, 100)/200f;
-			Dispatch.after(this, stealVolume, () => {
+			float soundDelay = Random.Range(0, 100)/200f;
+			Dispatch.after(this, soundDelay, () => {
 				GetComponent<AudioSource>().Play();
 			});
 		}
@@ -209,8 +209,8 @@ public class Station : MonoBehaviour {
 					w.updateCapacityMeter();
 					movedPeople.Add(person);
 
-					float stealVolume = Random.Range(0, 100)/200f;
-					Dispatch.after(this, stealVolume, () => {
+					float soundDelay = Random.Range(0, 100)/200f;
+					Dispatch.after(this, soundDelay, () => {
 						GetComponent<AudioSource>().Play();
 					});
 

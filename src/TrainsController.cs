@@ -37,13 +37,13 @@ public class TrainsController : MonoBehaviour
     /// Picks uniformly among available trains not yet unlocked; null when none are left.
     /// </summary>
     public TrainInfo randomLockedTrain() {
-        var array = trains.Where(train => !train.isUnlocked() && train.available).ToArray();
-        if (array.Length == 0) {
+        var lockedTrains = trains.Where(train => !train.isUnlocked() && train.available).ToArray();
+        if (lockedTrains.Length == 0) {
             return null;
         }
 
-        var index = UnityEngine.Random.Range(0, array.Length);
-        return array[index];
+        var index = UnityEngine.Random.Range(0, lockedTrains.Length);
+        return lockedTrains[index];
     }
 
     public TrainInfo trainById(string id) {
