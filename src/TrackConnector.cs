@@ -36,7 +36,7 @@ public class TrackConnector : MonoBehaviour
     /// Returns an array sized by the raw hit count, and the connector's own collider is skipped, so
     /// trailing slots stay null. Callers stop at the first null. At most five hits are seen.
     /// </summary>
-    public TrackConnector[] overlappingConnectors2() {
+    public TrackConnector[] overlappingConnectors() {
         var trackConnectors = 1 << LayerMask.NameToLayer("TrackConnectors");
         
         var colliders = new Collider[5];
@@ -62,8 +62,8 @@ public class TrackConnector : MonoBehaviour
     /// degrees apart), so two ends pointing at each other link while a crossing track does not.
     /// Unused slots are null.
     /// </summary>
-    public TrackConnector[] matchingConnectors2() {
-        TrackConnector[] overlapping = overlappingConnectors2();
+    public TrackConnector[] matchingConnectors() {
+        TrackConnector[] overlapping = overlappingConnectors();
         int count = overlapping.Length;
         var direction = directionVector() - transform.position;
         var connectors = new TrackConnector[count];

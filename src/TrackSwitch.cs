@@ -34,10 +34,10 @@ public class TrackSwitch : MonoBehaviour, Interactable
     /// is the one the last arrow points at.
     /// </summary>
     public void initialConnect() {
-        var fromArray = fromConnector.matchingConnectors2();
+        var fromArray = fromConnector.matchingConnectors();
         switchFrom = fromArray.Length == 0 ? null : fromArray[0];
 
-        var switchBetweenFull = toConnector.matchingConnectors2();
+        var switchBetweenFull = toConnector.matchingConnectors();
         var switchBetweenCount = switchBetweenFull.Length;
         switchBetween = switchBetweenFull;
         switchBetweenLength = 0;

@@ -46,7 +46,7 @@ public class TracksManager : MonoBehaviour
             return;
         }
 
-        var matching = connector.matchingConnectors2();
+        var matching = connector.matchingConnectors();
         var count = matching.Length;
 
         for(var i=0; i < count; ++i) {
