@@ -196,7 +196,6 @@ public class LevelControl : MonoBehaviour
 	}
 
 	private void gameover() {
-		GameObject tutorialPanel = this.tutorialPanel;
 		if (tutorialPanel != null) {
 			tutorialPanel.SetActive (false);
 		}

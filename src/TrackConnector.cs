@@ -16,19 +16,15 @@ public class TrackConnector : MonoBehaviour
     private Type type;
 
     void Awake () {
-        var name = base.name;
         type = Type.Other;
-        if (name != null) 
+        switch (name) 
         {
-            switch (name) 
-            {
-            case "Start":
-                type = Type.Start;
-                break;
-            case "End":
-                type = Type.End;
-                break;
-            }
+        case "Start":
+            type = Type.Start;
+            break;
+        case "End":
+            type = Type.End;
+            break;
         }
     }
     

@@ -346,25 +346,23 @@ public class Wagon : MonoBehaviour {
             }
         }
 
-        var gameObject = mesh;
-
         if (onCollisionMesh != null)
-            gameObject.GetComponent<MeshFilter>().sharedMesh = onCollisionMesh;
-        gameObject.transform.SetParent(null, true);
-        gameObject.AddComponent<Rigidbody>();
-        gameObject.GetComponent<BoxCollider>().enabled = true;
-        gameObject.GetComponent<Rigidbody>().mass = (this is Car) ? .1f : 1f;
-        gameObject.GetComponent<Rigidbody>().AddForce(transform.up * 100.0f * Random.Range(.5f, 2f));
-        gameObject.GetComponent<Rigidbody>().AddForce(transform.forward * 100.0f * Random.Range(.5f, 2f));
-        gameObject.GetComponent<Rigidbody>().AddForce(Random.rotation.eulerAngles * .1f);
+            mesh.GetComponent<MeshFilter>().sharedMesh = onCollisionMesh;
+        mesh.transform.SetParent(null, true);
+        mesh.AddComponent<Rigidbody>();
+        mesh.GetComponent<BoxCollider>().enabled = true;
+        mesh.GetComponent<Rigidbody>().mass = (this is Car) ? .1f : 1f;
+        mesh.GetComponent<Rigidbody>().AddForce(transform.up * 100.0f * Random.Range(.5f, 2f));
+        mesh.GetComponent<Rigidbody>().AddForce(transform.forward * 100.0f * Random.Range(.5f, 2f));
+        mesh.GetComponent<Rigidbody>().AddForce(Random.rotation.eulerAngles * .1f);
 
         if (wagon != null) {
 			wagon.crash();
         }
 
-        Destroy(this.gameObject);
+        Destroy(gameObject);
 
-        return gameObject;
+        return mesh;
     }
 
     public void setBrakeParticles(bool enabled) {

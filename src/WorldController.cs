@@ -44,7 +44,6 @@ public class WorldController : MonoBehaviour {
     }
 
     public Level levelForId(string name) {
-        var levels = this.levels;
         foreach (var level in levels) {
             if (level.levelId == name) {
                 return level;
