@@ -88,7 +88,7 @@ public class Clock : MonoBehaviour
         for (var i = 0; i < components; i++)
         {
             // components must be at least 2, or this divides by zero.
-            var t = (float)i / (float)(components - 1);
+            var t = (float)i / (components - 1);
             // Clamping folds points outside the range onto its edges. With 10 components and start
             // 0.25, i = 0..2 all land at 0.25 (y 0, z 0.5).
             t = Mathf.Clamp(t, start, end);

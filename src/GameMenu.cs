@@ -209,7 +209,7 @@ public class GameMenu : MonoBehaviour {
         }
 
         // The clock gets elapsed time as a fraction of the limit: 15 of 60 gives 0.25.
-        countdown.timeElapsed = ((float) elapsed) / limit;
+        countdown.timeElapsed = elapsed / limit;
         lastDisplayedTime = time;
     }
 

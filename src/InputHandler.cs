@@ -79,11 +79,11 @@ public class InputHandler : MonoBehaviour {
 			if (movementEnabled && deltaMag > 20f) {
 				// Screen fraction times full view height converts pixels to world units; dividing
 				// by the cosine corrects for the camera tilt on the ground plane.
-				float forwardMovement = (float)movementVector.y / (float)Screen.height * zoomLevel * 2f;
+				float forwardMovement = movementVector.y / Screen.height * zoomLevel * 2f;
 				float localRotation = 90f - Camera.main.transform.eulerAngles.x;
 				float forward = forwardMovement / Mathf.Cos(localRotation * Mathf.Deg2Rad);
-				float aspect = (float)Screen.width / (float)Screen.height;
-				float side = ((float)movementVector.x / (float)Screen.width) * (zoomLevel * 2f * aspect);
+				float aspect = (float)Screen.width / Screen.height;
+				float side = (movementVector.x / Screen.width) * (zoomLevel * 2f * aspect);
 
 				if (dragOnlyX == false) {
 					transform.parent.Translate(-side, 0f, -forward, Space.World);

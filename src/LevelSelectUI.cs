@@ -178,7 +178,7 @@ public class LevelSelectUI : MonoBehaviour
             }
         }
 
-        coinsLabel.setValue((int)Data.data().loadCoins());
+        coinsLabel.setValue(Data.data().loadCoins());
 
         // Calls a method on the Android activity to show an ad on entry; this works only on an
         // Android player.
@@ -391,7 +391,7 @@ public class LevelSelectUI : MonoBehaviour
         // only after the new balance is saved.
         int coins = data.loadCoins() - Data.data().priceForWorld(world.worldId);
         data.saveCoins(coins);
-        coinsLabel.setValueAnimated((int)coins, 1.0f);
+        coinsLabel.setValueAnimated(coins, 1.0f);
 
         data.setWorldUnlocked(world.worldId);
     }

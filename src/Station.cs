@@ -86,7 +86,7 @@ public class Station : MonoBehaviour {
 
 	void spawnPerson() {
 		if (people.Count < capacity) {
-			GameObject o = (GameObject) Instantiate(personPrefab);
+			GameObject o = Instantiate(personPrefab);
 			Person p = o.GetComponent<Person>();
 			p.transform.parent = transform;
 			p.setType(generatedPeopleTypes[Random.Range(0, generatedPeopleTypes.Count())]);
@@ -117,7 +117,7 @@ public class Station : MonoBehaviour {
 			}
 			int totalPassengers = w.passengers;
 			for (int j = 0; j < totalPassengers; j++) {
-				GameObject o = (GameObject) Instantiate(personPrefab);
+				GameObject o = Instantiate(personPrefab);
 				Person p = o.GetComponent<Person>();
 				p.setType(type);
 				p.transform.parent = transform;
@@ -131,7 +131,7 @@ public class Station : MonoBehaviour {
 					GetComponent<AudioSource>().Play();
 					if (thisWagon == null)
 						return;
-					GameObject seat = (GameObject) Instantiate(coinPrefab);
+					GameObject seat = Instantiate(coinPrefab);
 					seat.transform.SetParent(thisWagon.transform, false);
 					seat.transform.localPosition = thisWagon.seats[totalPassengers-1 - thisI].transform.localPosition;
 				
