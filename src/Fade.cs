@@ -46,11 +46,6 @@ public class Fade : MonoBehaviour {
         }
     }
 
-    public bool DisableOnFadeOut {
-        get => disableOnFadeOut;
-        set => disableOnFadeOut = value;
-    }
-
     private void Awake() {
         
     }

@@ -90,7 +90,7 @@ public class LevelButton : MonoBehaviour {
 
 			if (finger.gameObject.activeSelf) {
 				// The finger fades out and disables itself only after its first deselect.
-				finger.DisableOnFadeOut = true;
+				finger.disableOnFadeOut = true;
 				finger.perform(0f, true);
 			}
 		}
