@@ -11,22 +11,20 @@ public class NumberLabel : MonoBehaviour {
 
     struct Animation {
         internal float start;
-        internal float speed;
+        internal float duration;
         internal int from;
         internal int to;
             
         public int valueAtTime(float time) {
-            // Despite the name, this is the value change per second: going from 0 to 100 at speed
-            // 2 gives 50 per second.
-            float duration = (to - from) / speed;
-            int value = from + Mathf.RoundToInt(duration * (Time.timeSinceLevelLoad - start));
+            // The value change per second: going from 0 to 100 over 2 seconds gives 50 per second.
+            float perSecond = (to - from) / duration;
+            int value = from + Mathf.RoundToInt(perSecond * (Time.timeSinceLevelLoad - start));
             return value;
         }
 
         public bool isDoneAtTime(float time) {
-            // speed is used here as a duration in seconds, so the count runs for speed seconds and
-            // then snaps to to.
-            return time > start + speed;
+            // The count runs for duration seconds and then snaps to to.
+            return time > start + duration;
         }
 
     }
@@ -51,12 +49,12 @@ public class NumberLabel : MonoBehaviour {
         updateValue();
     }
 
-    public void setValueAnimated(int value, float speed = 1f) {
+    public void setValueAnimated(int value, float duration = 1f) {
         var animation = new Animation();
         animation.from = this.value;
         animation.to = value;
         animation.start = Time.timeSinceLevelLoad;
-        animation.speed = speed;
+        animation.duration = duration;
         this.animation = animation;
 	}
 
