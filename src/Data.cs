@@ -200,7 +200,6 @@ public class Data : MonoBehaviour {
 		var calculatedSignature = hashedString(readCoins + coinSalt);
 		
 		if(readSignature != calculatedSignature) {
-			// Sneaky, sneaky :)
 			return 0; // Sneaky, sneaky :)
 		}
 		

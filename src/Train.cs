@@ -243,8 +243,7 @@ public class Train : Wagon
 
     private void updateMotorVolume()
     {
-        var m = mesh;
-        if(motorSound && m != null) {
+        if(motorSound && mesh != null) {
             var position = Camera.main.WorldToScreenPoint(this.transform.position);
             var visible = position.x > 0 && position.x < Camera.main.pixelWidth &&
                 position.y > 0 && position.y < Camera.main.pixelHeight &&
